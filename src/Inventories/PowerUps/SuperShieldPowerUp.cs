@@ -1,0 +1,102 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Bismuth.Framework.Graphics;
+using Mutanimalz.GameObjects;
+
+namespace Mutanimalz.Inventories.PowerUps
+{
+    /// <summary>
+    /// A shield that blocks all damage for 10 s and cannot be dropped, shown as a pulsing
+    /// yellow-white outline.
+    /// </summary>
+    public class SuperShieldPowerUp : PowerUp
+    {
+        private float _f;
+        private float _a;
+
+        public SuperShieldPowerUp(MutanimalzGame game) : base(game)
+        {
+            CanDrop = false;
+            Duration = 10 * 1000;
+            DrawBehind = true;
+
+            _a = 1;
+        }
+
+        public override void LoadContent()
+        {
+            Animation = Game.XmlContent.Load<Bismuth.Framework.Graphics.Animation>("Animations/PowerUps", "Shield", true);
+            GlowTexture = Game.Content.Load<Texture2D>("Textures/ActiveObjects/PowerUpsGlow");
+
+            base.LoadContent();
+        }
+
+        public override object Clone()
+        {
+            return new SuperShieldPowerUp(Game) { Animation = new Bismuth.Framework.Graphics.Animation(Animation), Shine = new Bismuth.Framework.Graphics.Animation(Shine), CanDrop = CanDrop, Duration = Duration, GlowTexture = GlowTexture };
+        }
+
+        public override void Update(GameTime gameTime)
+        {
+            float dt = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+            // _f goes up and down between about 0 and 1, taking 500 ms for each half cycle.
+            _f += _a * dt * .002f;
+
+            if (_f > 1) _a = -1;
+            if (_f < 0) _a = 1;
+
+            base.Update(gameTime);
+        }
+
+        public override void ResetOwner()
+        {
+            OwnerAsMutanimal.Color = Color.White;
+        }
+
+        public override float ReduceDamage(float amount, Actor other)
+        {
+            return 0;
+        }
+
+        public override void Draw(GameTime gameTime, Vector2 position)
+        {
+            // While the shield is held, the glow outlines the owner. Otherwise it outlines the
+            // power-up's own sprite.
+            Actor actor = Owner ?? (Actor)this;
+
+            Animation animation = actor.CurrentAnimation;
+            if (animation != null)
+            {
+                Texture2D texture = animation.Texture;
+                // Eight offset copies are drawn with the glow texture. The original texture must
+                // be restored afterwards, because the animation belongs to the owner.
+                animation.Texture = actor.GlowTexture;
+
+                Vector2 vector = new Vector2((int)actor.Position.X, (int)actor.Position.Y);
+
+                int width = (int)(_f + 1.5f);
+
+                // Goes from yellow (250,250,0) at _f=0 to white at _f=1, fading to 30% opacity as
+                // it changes.
+                Color color = new Color(((int)(250 + 5 * _f)), ((int)(250 + 5 * _f)), (int)(255 * _f)) * (1 - _f * .7f);
+
+                SpriteEffects spriteEffects = SpriteEffects.None;
+                if (actor.Direction == Direction.Left)
+                    spriteEffects = SpriteEffects.FlipHorizontally;
+
+                animation.Draw(gameTime, Game.SpriteBatch, vector + new Vector2(width), color, 0, 1, spriteEffects, 0);
+                animation.Draw(gameTime, Game.SpriteBatch, vector + new Vector2(-width), color, 0, 1, spriteEffects, 0);
+                animation.Draw(gameTime, Game.SpriteBatch, vector + new Vector2(width, -width), color, 0, 1, spriteEffects, 0);
+                animation.Draw(gameTime, Game.SpriteBatch, vector + new Vector2(-width, width), color, 0, 1, spriteEffects, 0);
+                animation.Draw(gameTime, Game.SpriteBatch, vector + new Vector2(width, 0), color, 0, 1, spriteEffects, 0);
+                animation.Draw(gameTime, Game.SpriteBatch, vector + new Vector2(0, width), color, 0, 1, spriteEffects, 0);
+                animation.Draw(gameTime, Game.SpriteBatch, vector + new Vector2(-width, 0), color, 0, 1, spriteEffects, 0);
+                animation.Draw(gameTime, Game.SpriteBatch, vector + new Vector2(0, -width), color, 0, 1, spriteEffects, 0);
+
+                animation.Texture = texture;
+            }
+
+            base.Draw(gameTime, position);
+        }
+    }
+}

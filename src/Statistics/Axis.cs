@@ -1,0 +1,32 @@
+using System;
+
+namespace Mutanimalz.Statistics
+{
+    public class Axis : IAxis
+    {
+
+        public double Min
+        {
+            get;
+            set;
+        }
+
+        public double Max
+        {
+            get;
+            set;
+        }
+
+        /// <summary>
+        /// value is a 0..1 fraction of the range and is rounded to a whole number: with Min 0 and
+        /// Max 50, 0.25 becomes 12.5, which rounds to 12 (banker's rounding).
+        /// </summary>
+        public string ValueToString(double value)
+        {
+            double d = Max - Min;
+            double f = Math.Round(this.Min + d * value);
+            return ((int)f).ToString();
+        }
+
+    }
+}
