@@ -1,0 +1,8 @@
+namespace Bismuth.Framework.Mathematics
+{
+    public enum RoundMode
+    {
+        Floor,
+        Ceiling
+    }
+}
