@@ -14,5 +14,6 @@ namespace Mutanimalz
         public ActionInput Right { get; set; }
         public ActionInput Enter { get; set; }
         public ActionInput Back { get; set; }
+        public ActionInput Delete { get; set; }
     }
 }

@@ -4,21 +4,26 @@ using Microsoft.Xna.Framework.Graphics;
 
 using Bismuth.Framework;
 using Bismuth.Framework.Graphics;
-using Bismuth.Framework.Tweening;
 using Bismuth.Framework.SceneFramework;
-using Bismuth.Framework.Content;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
 using Mutanimalz.Recording;
+using Bismuth.Framework.Input;
+using Microsoft.Xna.Framework.Input;
+using Mutanimalz.SceneTransitions;
+using Mutanimalz.Audio;
+using System.Globalization;
+using System.Reflection;
 
 
 namespace Mutanimalz.Scenes
 {
     /// <summary>
-    /// Position is set per item but drawing recomputes rows from the item's list index.
+    /// One listed replay: Position is the centre of its text row, Info the header read from
+    /// Filename, Preview the picture of its map.
     /// </summary>
     public class ReplayMenuItem
     {
@@ -29,62 +34,120 @@ namespace Mutanimalz.Scenes
         public Texture2D Preview;
     }
 
+    /// <summary>
+    /// Lists the replay files in the Replays folder next to the executable, newest first, and
+    /// starts the chosen replay in the battle scene.
+    /// </summary>
     public class SelectReplayScene : GameScene
     {
-          public MutanimalzGame Game { get; private set; }
-          public MenuInput Input { get; private set; }
+        /// <summary>
+        /// Index into _menuItems; it wraps at both ends, so it always stays in range while the list
+        /// is not empty.
+        /// </summary>
+        private int _selectedMenuIndex;
         private List<ReplayMenuItem> _menuItems = new List<ReplayMenuItem>();
-          private int _selectedMenuIndex;
-          private Texture2D _backTexture;
-          private Texture2D _frameTexture;
-          private SpriteFont _stoneFont;
-          private SpriteFont _pointFont;
 
-        public SelectReplayScene(MutanimalzGame game) : base(game.SceneManager)
+        private Texture2D _backTexture;
+        private Texture2D[] _gameModePictures = new Texture2D[7];
+
+        public MutanimalzGame Game
+        {
+            get;
+            private set;
+        }
+
+        public MenuInput Input
+        {
+            get;
+            private set;
+        }
+
+        public Texture2D Background
+        {
+            get;
+            private set;
+        }
+
+        public SoundElement Music_Theme;
+
+        public SelectReplayScene(MutanimalzGame game)
+            : base(game.SceneManager)
         {
             Game = game;
         }
 
+
         public override void LoadContent()
         {
             Input = Game.XmlContent.Load<MenuInput>("Input/Input", "Menu");
-            Background = Game.Content.Load<Texture2D>("Textures/Menu/Scene_Replays");
-            _frameTexture = Game.Content.Load<Texture2D>("Textures/Menu/ScreenshotFrame");
+            Background = Game.Content.Load<Texture2D>("Textures/Menu/Scene_GameModes");
             _backTexture = Game.Content.Load<Texture2D>("Textures/Menu/B");
-            
-            _stoneFont = Game.Content.Load<SpriteFont>("Fonts/StoneFont");
-            _pointFont = Game.Content.Load<SpriteFont>("Fonts/PointFont");
-            
-            
+
+            Music_Theme = Game.SoundManager.GetElement("Music_Theme");
         }
 
         /// <summary>
-        /// Rebuilds the list from files in the "GameReplays" folder, relative to the working
-        /// directory, creating the folder when absent.
+        /// Rebuilds the list from the replay files, creating the folder when absent; Update calls it
+        /// again after a delete.
         /// </summary>
-        public void Initialize()
+        public override void Initialize()
         {
-            // initialize file system storage for game replays
-
             _menuItems.Clear();
 
-            if (!Directory.Exists("GameReplays"))
-                Directory.CreateDirectory("GameReplays");
+            // Replays are looked up beside the running assembly, not in the current working
+            // directory.
+            string directory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
-            var files = Directory.GetFiles("GameReplays");
+            string replaysDirectory = directory + "\\" + "Replays";
+            // initialize file system storage for game replays
+            // The folder is created up front so the file listing below never throws on a first
+            // run.
+            if (Directory.Exists(replaysDirectory) == false)
+            {
+                Directory.CreateDirectory(replaysDirectory);
+            }
+
+            // Sorted by last write time, newest first, which sets the menu order as well as the
+            // vertical placement.
+            FileInfo[] files = new DirectoryInfo(replaysDirectory).GetFiles("*.mutreplay").OrderByDescending(f => f.LastWriteTime).ToArray();
+
+            int menuIndex = 0;
             for (int i = 0; i < files.Length; i++)
             {
-                var file = files[i];
+                string name = Path.GetFileNameWithoutExtension(files[i].FullName);
 
-                // Each file takes an 83-pixel row; the full path is kept both as the label source
-                // and the file to open.
-                _menuItems.Add(new ReplayMenuItem()
+                DateTime date;
+                // Only files whose names match the timestamp format exactly are listed, for
+                // example 20240101120000.mutreplay; any other name is skipped.
+                if (DateTime.TryParseExact(name, "yyyyMMddHHmmss", null, DateTimeStyles.None, out date) == true)
                 {
-                    Position = new Vector2(20, 80 + i * 83),
-                    Text = file,
-                    Filename = file,
-                    Info = new GameReplayInfo() { Filename = file }
-                });
+                    // This call sits outside the try, so a file that cannot be opened or read
+                    // still propagates out of Initialize.
+                    GameReplayInfo replayInfo = ReadData(files[i].FullName);
+                    try
+                    {
+
+                        // A missing map info, title or preview texture throws here, and the catch
+                        // drops that replay from the list.
+                        _menuItems.Add(new ReplayMenuItem()
+                        {
+                            Text = date + " " + replayInfo.MapInfo.Title,
+                            Position = new Vector2(320.0f, 86 + menuIndex * 14),
+                            Filename = files[i].FullName,
+                            Info = replayInfo,
+                            Preview = Game.Content.Load<Texture2D>(replayInfo.MapInfo.Preview)
+                        });
+                        // Counts only entries that were added, so skipped files leave no gaps;
+                        // each row sits 14 pixels below the last, starting at y = 86.
+                        menuIndex++;
+                    }
+                    catch
+                    {
+
+                    }
+
+                }
+
             }
 
             // After a delete the selection is pulled back onto the last remaining entry, or 0 when
@@ -93,79 +156,103 @@ namespace Mutanimalz.Scenes
                 _selectedMenuIndex = Math.Max(0, _menuItems.Count - 1);
         }
 
-        public override void Update(GameTime gameTime)
+        /// <summary>
+        /// Reads a fixed header of 18 lines. ReadLine returns null past the end of the file, so a
+        /// short file gives trailing null entries.
+        /// </summary>
+        private GameReplayInfo ReadData(String replayFile)
         {
-            var elapsed = gameTime.ElapsedGameTime.TotalMilliseconds;
-            
-            
-            // With no replays the scene leaves for the title at once, so the empty-list message in
-            // Draw is seldom seen.
-            if (_menuItems.Count == 0)
+            // Read file
+            String[] lines = new String[18];
+            using (StreamReader sr = new StreamReader(replayFile))
             {
-                Game.SceneManager.ChangeScene("TitleScene");
-                return;
+                for (int i = 0; i < lines.Length; i++)
+                {
+                    lines[i] = sr.ReadLine();
+                }
             }
 
-            if (Input.Down.IsPressedOnce)
-            {
-                Game.SoundManager.GetCue("Menu_Move").Play();
-                _selectedMenuIndex++;
-                if (_selectedMenuIndex >= _menuItems.Count)
-                    _selectedMenuIndex = 0;
-            }
+            GameReplayInfo replayInfo = new GameReplayInfo();
+            replayInfo.Read(lines, Game);
 
-            if (Input.Up.IsPressedOnce)
-            {
-                Game.SoundManager.GetCue("Menu_Move").Play();
-                _selectedMenuIndex--;
-                if (_selectedMenuIndex < 0)
-                    _selectedMenuIndex = _menuItems.Count-1;
-            }
-
-            if (Input.Enter.IsPressedOnce)
-            {
-                Game.SoundManager.GetCue("Menu_Select").Play();
-                // The chosen item is handed to LoadReplayScene before switching so it knows which
-                // file to load.
-                Game.LoadReplayScene.SelectedMenuItem = _menuItems[_selectedMenuIndex];
-                Game.SceneManager.ChangeScene("LoadReplayScene", new Mutanimalz.SceneTransitions.FadeSceneTransition(Game));
-            }
-
-            if (Input.Delete.IsPressedOnce)
-            {
-                // Deleting rebuilds the list right away; the else keeps Back from acting in the
-                // same frame.
-                File.Delete(_menuItems[_selectedMenuIndex].Filename);
-                Initialize();
-            }
-            else if (Input.Back.IsPressedOnce)
-            {
-                Game.SoundManager.GetCue("Menu_Back").Play();
-                Game.SceneManager.ChangeScene("GameModeSelectionScene", new Mutanimalz.SceneTransitions.FadeSceneTransition(Game));
-            }
+            return replayInfo;
         }
 
-        public Texture2D Background { get; private set; }
+        public override void Update(GameTime gameTime)
+        {
+            // With an empty list, navigation and Enter are ignored, but Back below still works.
+            if (_menuItems.Count > 0)
+            {
+                if (Input.Down.IsPressedOnce == true)
+                {
+                    Game.SoundManager.GetCue("Menu_Move").Play();
+                    _selectedMenuIndex++;
+                    if (_selectedMenuIndex >= _menuItems.Count)
+                        _selectedMenuIndex = 0;
+                }
+                if (Input.Up.IsPressedOnce == true)
+                {
+                    Game.SoundManager.GetCue("Menu_Move").Play();
+                    _selectedMenuIndex--;
+                    if (_selectedMenuIndex < 0)
+                        _selectedMenuIndex = _menuItems.Count - 1;
+                }
+                if (Input.Enter.IsPressedOnce == true)
+                {
+                    Game.SoundManager.GetCue("Menu_Select").Play();
+
+                    Music_Theme.FadeOut(1500);
+                    // The selected replay's info and file path are handed on together, so playback
+                    // uses the same file the menu described.
+                    ReplayMenuItem endGameMenuItem = _menuItems[_selectedMenuIndex];
+
+                    Game.LoadReplayWorldMap(endGameMenuItem.Info, endGameMenuItem.Filename);
+
+                    // This flag is set before the scene change so the statistics scene knows the
+                    // match came from a replay; Back clears it again.
+                    Game.StatisticsScene.IsReplay = true;
+
+                    SceneManager.ChangeScene("BattleScene", new FadeSceneTransition(Game));
+                }
+                else if (Input.Delete.IsPressedOnce)
+                {
+                    // Deleting rebuilds the list right away; the return keeps Back from acting in the
+                    // same frame.
+                    File.Delete(_menuItems[_selectedMenuIndex].Filename);
+                    Initialize();
+                    return;
+                }
+            }
+            if (Input.Back.IsPressedOnce == true)
+            {
+                Game.SoundManager.GetCue("Menu_Back").Play();
+                Game.StatisticsScene.IsReplay = false;
+                SceneManager.ChangeScene("GameModeSelectionScene", new FadeSceneTransition(Game));
+            }
+        }
 
         public override void Draw(GameTime gameTime)
         {
             Game.GraphicsDevice.Clear(Color.Black);
-
             Game.SpriteBatch.Begin(SpriteSortMode.Deferred, null, null, null, null, null, Game.Resolution.TransformMatrix);
             Game.SpriteBatch.GraphicsDevice.SamplerStates[0] = Game.SamplerState;
+
             Game.SpriteBatch.Draw(Background, Vector2.Zero, Color.Wheat);
 
-            string text = string.Format("REPLAY LIST");
+            string text = "SELECT REPLAY";
             Vector2 textSize = Game.StoneFont.MeasureString(text);
-            Vector2 textPos = new Vector2((640f - textSize.X) * 0.5f, 20);
-            Color shadowColor = Color.Black;
-            shadowColor.A = 128;
-            Game.SpriteBatch.DrawString(Game.StoneFont, text, textPos + new Vector2(-1), shadowColor);
-            Game.SpriteBatch.DrawString(Game.StoneFont, text, textPos + new Vector2(1, -1), shadowColor);
-            Game.SpriteBatch.DrawString(Game.StoneFont, text, textPos + new Vector2(-1, 1), shadowColor);
-            Game.SpriteBatch.DrawString(Game.StoneFont, text, textPos + new Vector2(5), shadowColor);
-            Game.SpriteBatch.DrawString(Game.StoneFont, text, textPos, Color.White);
-            
+            // Centres the title across a 640-wide virtual screen, which matches the resolution
+            // transform.
+            Vector2 textPosition = new Vector2((640.0f - textSize.X) * 0.5f, 20.0f);
+            Color shadowColor = Color.Black; shadowColor.A = 128;
+            Game.SpriteBatch.DrawString(Game.StoneFont, text, textPosition + new Vector2(-1.0f, -1.0f), shadowColor);
+            Game.SpriteBatch.DrawString(Game.StoneFont, text, textPosition + new Vector2(1.0f, -1.0f), shadowColor);
+            Game.SpriteBatch.DrawString(Game.StoneFont, text, textPosition + new Vector2(-1.0f, 1.0f), shadowColor);
+            // Three 1-pixel offsets form an outline, and the (5, 5) offset gives a drop shadow;
+            // the white text drawn last sits on top.
+            Game.SpriteBatch.DrawString(Game.StoneFont, text, textPosition + new Vector2(5, 5), shadowColor);
+            Game.SpriteBatch.DrawString(Game.StoneFont, text, textPosition, Color.White);
+
             if (_menuItems.Count == 0)
             {
                 var t = "NO REPLAYS FOUND.";
@@ -173,56 +260,50 @@ namespace Mutanimalz.Scenes
                 Game.SpriteBatch.DrawString(Game.PointFont, t, new Vector2(320-s.X*0.5f, 120), Color.YellowGreen);
             }
 
-            foreach (var item in _menuItems)
-                DrawMenuItem(item);
+            foreach (ReplayMenuItem replayMenuItem in _menuItems)
+            {
+                DrawMenuItem(replayMenuItem);
+            }
+            // The preview and the details exist only for the selected item, so they are skipped
+            // when there are no replays.
+            if (_menuItems.Count > 0)
+            {
 
+                ReplayMenuItem replayMenuItem = _menuItems[_selectedMenuIndex];
 
-            // The preview comes from the round buffer, not from the selected item's Preview field.
-            var preview = Game.RoundManager.RoundBuffer.Preview;
+                Game.SpriteBatch.Draw(replayMenuItem.Preview, new Vector2(160.0f, 285.0f), Color.White);
 
-            // Drawn before the frame texture so the frame overlaps its edges; it sits 20 pixels
-            // below the frame top.
-            Game.SpriteBatch.Draw(preview, new Vector2(151, 80 + 20), Color.White);
-            Game.SpriteBatch.Draw(_frameTexture, new Vector2(151, 80), Color.White);
+                Color detailColor = Color.GreenYellow;
+                Vector2 position = new Vector2(290.0f, 285.0f);
+                Game.SpriteBatch.DrawString(Game.PointFont, "TITLE: " + replayMenuItem.Info.MapInfo.Title.ToUpper(), position, detailColor);
+                position.Y += 14.0f;
+                Game.SpriteBatch.DrawString(Game.PointFont, "MODE: " + replayMenuItem.Info.Rules.Name.ToUpper(), position, detailColor);
+                position.Y += 14.0f;
+                Game.SpriteBatch.DrawString(Game.PointFont, "WINNING SCORE: " + replayMenuItem.Info.Rules.Info.WinningScore, position, detailColor);
+                position.Y += 14.0f;
+                Game.SpriteBatch.DrawString(Game.PointFont, "TOTAL TIME: " + replayMenuItem.Info.TotalTime, position, detailColor);
+
+            }
 
             //back arrow
-            Game.SpriteBatch.Draw(_backTexture, new Vector2(20, 364), Color.White);
-            Game.SpriteBatch.DrawString(Game.PointFont, "BACK", new Vector2(84, 370), Color.White);
+            Game.SpriteBatch.Draw(_backTexture, new Vector2(20.0f, 364.0f), Color.White);
+            Game.SpriteBatch.DrawString(Game.PointFont, "BACK", new Vector2(84.0f, 370.0f), Color.White);
+
 
             Game.SpriteBatch.End();
         }
 
         private void DrawMenuItem(ReplayMenuItem menuItem)
         {
-            // File names carry fields split by "___": date, local player, remote player, game
-            // mode, result.
-            string t = Path.GetFileNameWithoutExtension(menuItem.Text.ToUpper());
-            string[] split = t.Split(new string[] { "___" }, StringSplitOptions.None);
-            // Files not matching that pattern take a list slot but draw nothing.
-            if (split.Length < 5)
-            {
-                return;
-            }
-            /*
-             [0] Date
-             [1] localplayer name
-             [2] remote player name
-             [3] gamemode name
-             [4] gameresult
-             */
-   
-            Vector2 textSize = _stoneFont.MeasureString(split[0]);
-            Vector2 pos = menuItem.Position - textSize * 0.5f;
-            Color color = menuItem == _menuItems[_selectedMenuIndex] ? Color.Tomato : Color.Black;
-            color = Color.YellowGreen;
-            Color color2 = Color.White;
-            Color color3 = Color.White;
-            // Rows are placed from the item's list index at 83 pixels apart, and only date and
-            // player names are shown.
-            Game.SpriteBatch.DrawString(_stoneFont, "REPLAY:", new Vector2(20, 40 + 83 * _menuItems.IndexOf(menuItem)), color);
-            Game.SpriteBatch.DrawString(_pointFont, split[0], new Vector2(20, 24 + 40 + 83 * _menuItems.IndexOf(menuItem)), color2);
-            Game.SpriteBatch.DrawString(_pointFont, split[1], new Vector2(20, 10 + 34 + 40 + 83 * _menuItems.IndexOf(menuItem)), color3);
-            Game.SpriteBatch.DrawString(_pointFont, split[2], new Vector2(20, 10 + 34 + 10 + 40 + 83 * _menuItems.IndexOf(menuItem)), color2);
+            string text = menuItem.Text.ToUpper();
+            Vector2 textSize = Game.PointFont.MeasureString(text);
+            // Position marks the centre of the text, so half the measured size is subtracted.
+            Vector2 textPosition = menuItem.Position - textSize * 0.5f;
+            // Compares references to find the selected entry. This runs only inside the loop,
+            // which is empty when there are no items.
+            Color textColor = (menuItem == _menuItems[_selectedMenuIndex]) ? Color.White : Color.YellowGreen;
+
+            Game.SpriteBatch.DrawString(Game.PointFont, text, textPosition, textColor);
         }
     }
 }
