@@ -10,6 +10,7 @@ using Bismuth.Framework.Assets;
 using Microsoft.Xna.Framework.Input;
 using Mutanimalz.Audio;
 using Mutanimalz.Assets;
+using Mutanimalz.Statistics;
 
 namespace Mutanimalz
 {

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
+using Mutanimalz.Statistics;
 
 namespace Mutanimalz.Recording
 {

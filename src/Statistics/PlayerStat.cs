@@ -1,0 +1,6 @@
+namespace Mutanimalz.Statistics
+{
+    public class PlayerStat
+    {
+    }
+}
