@@ -30,7 +30,7 @@ namespace Mutanimalz.ActiveObjects
                 }
 
                 //Only active for one update
-                Deactivate();
+                Deactivate(null);
             }
 
             base.Update(gameTime);
