@@ -4,22 +4,17 @@ using System.Linq.Expressions;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Mutanimalz.GameObjects;
-using Mutanimalz.Animations;
 using Mutanimalz.Scenes;
 using Mutanimalz.Statistics;
 using Mutanimalz.Inventories;
 using Bismuth.Framework;
-using Bismuth.Framework.Content;
 using Bismuth.Framework.Graphics;
-using Bismuth.Framework.InputDevices;
 using Bismuth.Framework.Particles;
 using Bismuth.Framework.Physics;
-using Bismuth.Framework.Levels;
 
 namespace Mutanimalz
 {

@@ -3,7 +3,6 @@ using System.Globalization;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -14,8 +13,6 @@ using Bismuth.Framework.Graphics;
 using Bismuth.Framework.Mathematics;
 using Bismuth.Framework.Particles;
 using Bismuth.Framework.Physics;
-using Bismuth.Framework.Levels;
-using Bismuth.Framework.Content;
 
 namespace Mutanimalz.ActiveObjects
 {

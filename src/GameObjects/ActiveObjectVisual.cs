@@ -1,4 +1,3 @@
-using Bismuth.Framework.Drawing;
 using Bismuth.Framework.Graphics;
 using Bismuth.Framework.Mathematics;
 using Microsoft.Xna.Framework;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Bismuth.Framework.Graphics;
-using Bismuth.Framework.Graphics.Maps;
 using Bismuth.Framework.Physics;
 using Bismuth.Framework;
 using Bismuth.Framework.Mathematics;

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Linq;
 using Bismuth.Framework;
-using Bismuth.Framework.Collision;
 using Bismuth.Framework.Graphics;
 using Bismuth.Framework.Helpers;
 using Bismuth.Framework.SceneFramework;

@@ -1,4 +1,3 @@
-using Bismuth.Framework.Drawing;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Mutanimalz.Scenes;

@@ -4,7 +4,6 @@ using Mutanimalz.Scenes;
 using Mutanimalz.Inventories;
 using Mutanimalz.Inventories.PowerUps;
 using Microsoft.Xna.Framework;
-using Mutanimalz.Inventories.Carryables;
 using Mutanimalz.Projectiles;
 using Mutanimalz.Statistics;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using Mutanimalz.Misc;
 using Mutanimalz.ParticleEffects;
 using Microsoft.Xna.Framework.Graphics;
 

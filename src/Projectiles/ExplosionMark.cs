@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Bismuth.Framework.Storyboarding;
-using Bismuth.Framework.Storyboarding.Visuals;
 using Bismuth.Framework.Graphics;
 using Mutanimalz.GameObjects;
 

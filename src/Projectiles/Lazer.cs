@@ -3,7 +3,6 @@ using Bismuth.Framework.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Mutanimalz.GameObjects;
-using Mutanimalz.GameObjects.Actors;
 
 namespace Mutanimalz.Projectiles
 {

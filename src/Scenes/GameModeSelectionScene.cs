@@ -4,7 +4,6 @@ using Microsoft.Xna.Framework.Graphics;
 
 using Bismuth.Framework;
 using Bismuth.Framework.Graphics;
-using Bismuth.Framework.Tweening;
 using Bismuth.Framework.SceneFramework;
 using Mutanimalz.GameRules;
 using System;

@@ -2,8 +2,6 @@ using System;
 
 using Bismuth.Framework.Mathematics;
 using Bismuth.Framework.SceneFramework;
-using Bismuth.Framework.StateFramework;
-using Bismuth.Framework.StorageFramework;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

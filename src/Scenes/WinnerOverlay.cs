@@ -9,7 +9,6 @@ using Bismuth.Framework.Storyboarding.EasingFunctions;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
-using Mutanimalz.Graphics;
 using Mutanimalz.GameObjects;
 
 namespace Mutanimalz.Scenes

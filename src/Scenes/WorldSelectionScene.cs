@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Bismuth.Framework;
-using Bismuth.Framework.Audio;
 using Bismuth.Framework.Graphics;
 using Bismuth.Framework.Storyboarding;
 using Microsoft.Xna.Framework;
@@ -12,7 +11,6 @@ using Microsoft.Xna.Framework.Input;
 using Mutanimalz.Assets;
 using Mutanimalz.Audio;
 using Mutanimalz.SceneTransitions;
-using WorldMap = Mutanimalz.GameWorld.WorldMap;
 
 namespace Mutanimalz.Scenes
 {

@@ -1,19 +1,15 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Mutanimalz.Scenes;
 using Bismuth.Framework;
-using Bismuth.Framework.Content;
 using Bismuth.Framework.Graphics;
 using Bismuth.Framework.Mathematics;
 using Bismuth.Framework.Particles;
 using Bismuth.Framework.Physics;
-using Bismuth.Framework.Levels;
-using Bismuth.Framework.InputDevices;
 
 namespace Mutanimalz.Statistics
 {
