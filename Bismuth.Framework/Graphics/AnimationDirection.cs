@@ -1,0 +1,8 @@
+namespace Bismuth.Framework.Graphics
+{
+    public enum AnimationDirection
+    {
+        Forward,
+        Backwards
+    }
+}
