@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Xml.Serialization;
+using Bismuth.Framework.Graphics;
 using Bismuth.Framework.Helpers;
 using Bismuth.Framework.Particles;
 using Microsoft.Xna.Framework;
@@ -31,6 +32,7 @@ namespace Bismuth.Framework.Assets
         public RandomFloat Scale { get; set; }
         public Vector2 Gravity { get; set; }
         public Color[] Colors { get; set; }
+        public AnimationReferenceAsset AnimationReference { get; set; }
 
         public override object Load(XmlContentManager content)
         {
@@ -50,6 +52,11 @@ namespace Bismuth.Framework.Assets
             if (!string.IsNullOrEmpty(TextureAssetName))
             {
                 effect.Texture = content.Load<Texture2D>(TextureAssetName);
+            }
+
+            if (AnimationReference != null)
+            {
+                effect.Animation = (Animation)AnimationReference.Load(content);
             }
 
             return effect;

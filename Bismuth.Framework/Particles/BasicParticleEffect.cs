@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Bismuth.Framework.Graphics;
 using Bismuth.Framework.Helpers;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -64,6 +65,10 @@ namespace Bismuth.Framework.Particles
         /// </summary>
         public Color[] Colors { get; set; }
         public Texture2D Texture { get; set; }
+        /// <summary>
+        /// Drawn in place of Texture when set; it runs once a frame for all particles.
+        /// </summary>
+        public Animation Animation { get; set; }
 
         public void Spawn(ParticleEmitter emitter)
         {
@@ -92,6 +97,11 @@ namespace Bismuth.Framework.Particles
         {
             float elapsed = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
             LinkedListNode<Particle> node = _particles.First;
+
+            if (Animation != null)
+            {
+                Animation.Update(gameTime);
+            }
 
             while (node != null)
             {
@@ -144,13 +154,20 @@ namespace Bismuth.Framework.Particles
 
         protected virtual void Draw(GameTime gameTime, SpriteBatch spriteBatch, Vector2 position, Particle particle)
         {
+            Vector4 color;
+            GetFadeColor(particle, out color);
+
+            if (Animation != null)
+            {
+                Animation.Draw(gameTime, spriteBatch, position + particle.Position, new Color(color), particle.Rotation, particle.Scale, SpriteEffects.None, 0f);
+                return;
+            }
+
             if (Texture == null)
             {
                 return;
             }
 
-            Vector4 color;
-            GetFadeColor(particle, out color);
             spriteBatch.Draw(Texture, position + particle.Position, null, new Color(color), particle.Rotation,
                 new Vector2(Texture.Width, Texture.Height) * 0.5f, particle.Scale, SpriteEffects.None, 0f);
         }
