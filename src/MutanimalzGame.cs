@@ -164,6 +164,8 @@ namespace Mutanimalz
                 typeof (WorldMaps),
                 typeof (WorldAsset),
                 typeof(ParticleEffectAsset),
+                typeof(DamageParticleEffectAsset),
+                typeof(MorphParticleEffectAsset),
                 typeof(GameRulesInfo),  
                 typeof(MutanimalLevels),
                 typeof(InstructionsInfo)
@@ -181,6 +183,7 @@ namespace Mutanimalz
 			
 			SceneManager = new SceneManager(this);
 			SoundManager = new SoundManager(@"Content/Audio/Mutanimalz.xgs", @"Content/Audio/MutanimalzWaveBank.xwb", @"Content/Audio/MutanimalzSoundBank.xsb");
+			SoundManager.MuteMusic(!Configuration.Audio.IsMusicEnabled);
 			
 			#region Global Scene Setup
 			

@@ -152,7 +152,7 @@ namespace Mutanimalz.Recording
             int index = start;
             foreach (GameState state in _states)
             {
-                time += state.Ticks * state.RepeatCount;
+                time += state.Ticks * (state.RepeatCount + 1);
 
                 lines[index] = state.Ticks + "," + state.Inputs + "," + state.RepeatCount;
                 index++;
@@ -168,7 +168,7 @@ namespace Mutanimalz.Recording
         private void SaveFile(string[] lines)
         {
             string dividedExec = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            string replayDir = dividedExec + @"\Replays";
+            string replayDir = Path.Combine(dividedExec, "Replays");
 
             try
             {
@@ -202,7 +202,7 @@ namespace Mutanimalz.Recording
 
                 // Named by match start time to the second, so two matches started in the same
                 // second share one file name.
-                string fileName = replayDir + @"\" + _timestamp.ToString("yyyyMMddHHmmss") + ".mutreplay";
+                string fileName = Path.Combine(replayDir, _timestamp.ToString("yyyyMMddHHmmss") + ".mutreplay");
 
                 File.WriteAllLines(fileName, lines);
             }

@@ -98,7 +98,7 @@ namespace Mutanimalz.Scenes
             // directory.
             string directory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
-            string replaysDirectory = directory + "\\" + "Replays";
+            string replaysDirectory = Path.Combine(directory, "Replays");
             // initialize file system storage for game replays
             // The folder is created up front so the file listing below never throws on a first
             // run.

@@ -103,10 +103,10 @@ namespace Mutanimalz.Scenes
 
             _metalFont = Game.Content.Load<SpriteFont>("Fonts/MetalFontP1");
 
-            // This relies on SpriteFont's non-public textureValue field. If the field is not
+            // This relies on SpriteFont's non-public _texture field. If the field is not
             // present, _filed is null and the GetValue and SetValue calls will throw.
             _filed = typeof(SpriteFont).GetField(
-                "textureValue",
+                "_texture",
                 BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetField);
 
             if (_fontTextures == null)
