@@ -1,4 +1,5 @@
 using System;
+using Bismuth.Framework.Physics;
 using Microsoft.Xna.Framework;
 
 namespace Bismuth.Framework.Particles
@@ -15,10 +16,23 @@ namespace Bismuth.Framework.Particles
 
         public Vector2 Position;
 
+        public ParticleEmitter()
+        {
+        }
+
+        /// <summary>
+        /// An emitter that moves with the body; Position is then relative to it.
+        /// </summary>
+        public ParticleEmitter(Body parent)
+        {
+            Parent = parent;
+        }
+
+        public Body Parent { get; private set; }
         public Vector2 PreviousPosition { get; set; }
         public Vector2 WorldPosition
         {
-            get { return Position; }
+            get { return Parent == null ? Position : Parent.Position + Position; }
         }
         public Vector2 Velocity { get; set; }
         public float Rotation { get; set; }
