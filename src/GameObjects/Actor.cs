@@ -81,8 +81,8 @@ namespace Mutanimalz.GameObjects
         }
 
         /// <summary>
-        /// Switches to another animation and plays it from its first frame; the same animation
-        /// keeps running.
+        /// Switches to another animation and plays it on from where it stopped, from the start
+        /// if it had finished; asking for the current one changes nothing.
         /// </summary>
         public void ChangeAnimation(Animation animation)
         {
@@ -90,7 +90,8 @@ namespace Mutanimalz.GameObjects
                 return;
 
             CurrentAnimation = animation;
-            animation.Reset();
+            if (animation.State == AnimationState.Finished)
+                animation.Reset();
             animation.Play();
         }
 
