@@ -1,0 +1,81 @@
+using System;
+using System.Reflection;
+using Bismuth.Framework.Input;
+using Bismuth.Framework.SceneFramework;
+using Xunit;
+
+// The game tests own the one window, and every test shares the static input state.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Mutanimalz.Tests
+{
+    /// <summary>
+    /// The real game as Program starts it, run frame by frame under Xvfb. The menu is driven the
+    /// way replays drive players: its actions are switched to their network form.
+    /// </summary>
+    public sealed class GameRunner : IDisposable
+    {
+        private static readonly FieldInfo CurrentSceneField = typeof(SceneManager).GetField("_currentScene", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        public MutanimalzGame Game { get; private set; }
+        public MenuInput Menu { get; private set; }
+
+        public GameRunner()
+        {
+            Game = new MutanimalzGame(false);
+            // Initialize, LoadContent and the first update.
+            Game.RunOneFrame();
+
+            Menu = Game.XmlContent.Load<MenuInput>("Input/Input", "Menu");
+            Menu.Up = new ActionInput(true);
+            Menu.Down = new ActionInput(true);
+            Menu.Left = new ActionInput(true);
+            Menu.Right = new ActionInput(true);
+            Menu.Enter = new ActionInput(true);
+            Menu.Back = new ActionInput(true);
+            Menu.Delete = new ActionInput(true);
+        }
+
+        public GameScene Scene
+        {
+            get { return (GameScene)CurrentSceneField.GetValue(Game.SceneManager); }
+        }
+
+        public void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Game.RunOneFrame();
+            }
+        }
+
+        /// <summary>
+        /// Presses for one frame, then releases for one.
+        /// </summary>
+        public void Press(ActionInput input)
+        {
+            input.UpdateNetworkState(true);
+            Frames(1);
+            input.UpdateNetworkState(false);
+            Frames(1);
+        }
+
+        /// <summary>
+        /// Runs until the scene is current, at most the given number of frames.
+        /// </summary>
+        public void RunUntil(GameScene scene, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames && Scene != scene; i++)
+            {
+                Game.RunOneFrame();
+            }
+
+            Assert.Same(scene, Scene);
+        }
+
+        public void Dispose()
+        {
+            Game.Dispose();
+        }
+    }
+}
