@@ -497,7 +497,7 @@ namespace Mutanimalz.Scenes
             m.M41 = (int)m.M41;
             m.M42 = (int)m.M42;
 
-            Game.SpriteBatch.Begin(SpriteSortMode.BackToFront, null, null, null, null, null, m);
+            Game.SpriteBatch.Begin(SpriteSortMode.Deferred, null, null, null, null, null, m);
             Game.SpriteBatch.GraphicsDevice.SamplerStates[0] = Game.SamplerState;
             Game.Resolution.SetScissorByMatrix(Earthquake.Matrix);
             Game.PrimitiveBatch.WorldTransform = m;
