@@ -56,8 +56,8 @@ namespace Mutanimalz.Projectiles
         {
             // Finds the next tile in the facing direction. The wave can go on only if that tile is
             // open and there is ground below it; otherwise the wave tries one step lower to follow
-            // a slope down.
-            TileVector tileVector = TileVector.FromVector(Body.Position, world.MainLayer.TileMap.TileSize, RoundMode.Floor);
+            // a slope down. A foot resting on a tile's top edge stands in the row above it.
+            TileVector tileVector = TileVector.FromVector(Body.Position - Vector2.UnitY, world.MainLayer.TileMap.TileSize, RoundMode.Floor);
 
             if (Direction == Direction.Left)
                 tileVector.X--;
