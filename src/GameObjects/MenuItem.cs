@@ -63,6 +63,15 @@ namespace Mutanimalz.GameObjects
             {
                 _a = 1;
             }
+
+            // On reaching Floor the entry jumps again with JumpStrength while bounces are left,
+            // then rests there.
+            if (Position.Y > Floor)
+            {
+                Position.Y = Floor;
+                Velocity.Y = BounceCount > 0 ? JumpStrength : 0f;
+                BounceCount = Math.Max(BounceCount - 1, 0);
+            }
         }
 
         public void Draw()
