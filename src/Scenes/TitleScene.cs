@@ -211,7 +211,7 @@ namespace Mutanimalz.Scenes
         public override void Draw(GameTime gameTime)
         {
             Game.GraphicsDevice.Clear(Color.Black);
-            Game.SpriteBatch.Begin(SpriteSortMode.BackToFront, null, null, null, null, null, Game.Resolution.TransformMatrix);
+            Game.SpriteBatch.Begin(SpriteSortMode.Deferred, null, null, null, null, null, Game.Resolution.TransformMatrix);
             Game.SpriteBatch.GraphicsDevice.SamplerStates[0] = Game.SamplerState;
             // Background
             Game.SpriteBatch.Draw(TextureHelper.WhitePixel, Game.Resolution.GetVirtualBounds(), Color.White);
