@@ -253,14 +253,16 @@ namespace Mutanimalz
 		{
 		    KeyboardState keys = Keyboard.GetState();
 		    
-		    // Alt+Enter toggles fullscreen and skips the rest of the frame's input, scene and
-		    // sound updates.
+		    // Alt+Enter toggles fullscreen and skips the frame's scene and sound updates; the input
+		    // is still taken in, so the scenes see that Enter as held, not as a new press.
 		    if (keys.IsKeyDown(Keys.LeftAlt) && keys.IsKeyPressedOnce(Keys.Enter))
 		    {
 		        VideoSettings videoSettings = Configuration.Video;
 		        videoSettings.IsFullScreen = !videoSettings.IsFullScreen;
 		        
 		        ApplyResolution();
+		        
+		        InputManager.Update(gameTime);
 		        
 		        base.Update(gameTime);
 		        
