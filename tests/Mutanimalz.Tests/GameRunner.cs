@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using Bismuth.Framework.Input;
 using Bismuth.Framework.SceneFramework;
+using Microsoft.Xna.Framework.Audio;
 using Xunit;
 
 // The game tests own the one window, and every test shares the static input state.
@@ -23,8 +24,14 @@ namespace Mutanimalz.Tests
         public GameRunner()
         {
             Game = new MutanimalzGame(false);
+            // Exactly one update of 1/60 s a frame, however slow the frame: no catching up.
+            Game.MaxElapsedTime = Game.TargetElapsedTime;
             // Initialize, LoadContent and the first update.
             Game.RunOneFrame();
+            // Drawn at the virtual size, so software rendering keeps up with 60 frames a second.
+            Game.Graphics.PreferredBackBufferWidth = 640;
+            Game.Graphics.PreferredBackBufferHeight = 400;
+            Game.Graphics.ApplyChanges();
 
             Menu = Game.XmlContent.Load<MenuInput>("Input/Input", "Menu");
             Menu.Up = new ActionInput(true);
@@ -76,6 +83,10 @@ namespace Mutanimalz.Tests
         public void Dispose()
         {
             Game.Dispose();
+            // MonoGame shuts OpenAL down with the game but leaves the sound system marked as
+            // started; marked as not, the next game in this process starts it again.
+            FieldInfo state = typeof(SoundEffect).GetField("_systemState", BindingFlags.NonPublic | BindingFlags.Static);
+            state.SetValue(null, Enum.ToObject(state.FieldType, 0));
         }
     }
 }
