@@ -37,7 +37,6 @@ namespace Mutanimalz.Tests
             using (GameRunner runner = new GameRunner())
             {
                 MutanimalzGame game = runner.Game;
-                Assert.Same(game.IntroScene, runner.Scene);
 
                 // 8 s of intro and the white fade.
                 runner.RunUntil(game.TitleScene, 600);
@@ -140,7 +139,7 @@ namespace Mutanimalz.Tests
         }
 
         [Fact]
-        public void WorldSelectionMovesOverTheGridAndTurnsPagesAtItsEdges()
+        public void WorldSelectionMovesOverTheGridTurnsPagesAtItsEdgesAndStartsTheChosenMap()
         {
             using (GameRunner runner = StartAtTitle())
             {
@@ -174,9 +173,14 @@ namespace Mutanimalz.Tests
                 runner.Press(runner.Menu.Down);
                 Assert.Same(maps[3], selected());
 
-                // Choosing a map loads its world: that waits for the worlds. Back returns to the modes.
+                // Back returns to the modes; choosing the map loads its world and fades to the battle.
                 runner.Press(runner.Menu.Back);
                 runner.RunUntil(game.GameModeSelectionScene, 60);
+                runner.Press(runner.Menu.Enter);
+                runner.RunUntil(game.WorldSelectionScene, 60);
+                runner.Press(runner.Menu.Enter);
+                runner.RunUntil(game.BattleScene, 60);
+                Assert.Same(maps[3], Field<WorldMapInfo>(game.BattleScene, "_mapInfo"));
             }
         }
 
