@@ -1,9 +1,7 @@
 using System;
-using System.Diagnostics;
 using System.Reflection;
 using Bismuth.Framework.Input;
 using Bismuth.Framework.SceneFramework;
-using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Xunit;
 
@@ -19,9 +17,6 @@ namespace Mutanimalz.Tests
     public sealed class GameRunner : IDisposable
     {
         private static readonly FieldInfo CurrentSceneField = typeof(SceneManager).GetField("_currentScene", BindingFlags.NonPublic | BindingFlags.Instance);
-        private static readonly FieldInfo TimerField = typeof(Game).GetField("_gameTimer", BindingFlags.NonPublic | BindingFlags.Instance);
-        private static readonly FieldInfo PreviousTicksField = typeof(Game).GetField("_previousTicks", BindingFlags.NonPublic | BindingFlags.Instance);
-        private static readonly FieldInfo AccumulatedTimeField = typeof(Game).GetField("_accumulatedElapsedTime", BindingFlags.NonPublic | BindingFlags.Instance);
         private static readonly FieldInfo SoundStateField = typeof(SoundEffect).GetField("_systemState", BindingFlags.NonPublic | BindingFlags.Static);
 
         public MutanimalzGame Game { get; private set; }
@@ -30,8 +25,14 @@ namespace Mutanimalz.Tests
         public GameRunner()
         {
             Game = new MutanimalzGame(false);
+            // Exactly one update of 1/60 s a frame, however slow the frame: no catching up.
+            Game.MaxElapsedTime = Game.TargetElapsedTime;
             // Initialize, LoadContent and the first update.
             Game.RunOneFrame();
+            // Drawn at the virtual size, so software rendering keeps up with 60 frames a second.
+            Game.Graphics.PreferredBackBufferWidth = 640;
+            Game.Graphics.PreferredBackBufferHeight = 400;
+            Game.Graphics.ApplyChanges();
 
             Menu = Game.XmlContent.Load<MenuInput>("Input/Input", "Menu");
             Menu.Up = new ActionInput(true);
@@ -62,20 +63,9 @@ namespace Mutanimalz.Tests
         public void Press(ActionInput input)
         {
             input.UpdateNetworkState(true);
-            RunOneUpdate();
+            Frames(1);
             input.UpdateNetworkState(false);
-            RunOneUpdate();
-        }
-
-        /// <summary>
-        /// A frame the game has to catch up on runs several updates, which would hold a press
-        /// through all of them; this frame is made one update long.
-        /// </summary>
-        private void RunOneUpdate()
-        {
-            PreviousTicksField.SetValue(Game, ((Stopwatch)TimerField.GetValue(Game)).Elapsed.Ticks);
-            AccumulatedTimeField.SetValue(Game, Game.TargetElapsedTime);
-            Game.RunOneFrame();
+            Frames(1);
         }
 
         /// <summary>
