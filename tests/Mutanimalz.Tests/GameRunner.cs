@@ -17,6 +17,7 @@ namespace Mutanimalz.Tests
     public sealed class GameRunner : IDisposable
     {
         private static readonly FieldInfo CurrentSceneField = typeof(SceneManager).GetField("_currentScene", BindingFlags.NonPublic | BindingFlags.Instance);
+        private static readonly FieldInfo SoundStateField = typeof(SoundEffect).GetField("_systemState", BindingFlags.NonPublic | BindingFlags.Static);
 
         public MutanimalzGame Game { get; private set; }
         public MenuInput Menu { get; private set; }
@@ -57,7 +58,7 @@ namespace Mutanimalz.Tests
         }
 
         /// <summary>
-        /// Presses for one frame, then releases for one.
+        /// Presses for one update, then releases for one.
         /// </summary>
         public void Press(ActionInput input)
         {
@@ -83,10 +84,9 @@ namespace Mutanimalz.Tests
         public void Dispose()
         {
             Game.Dispose();
-            // MonoGame shuts OpenAL down with the game but leaves the sound system marked as
-            // started; marked as not, the next game in this process starts it again.
-            FieldInfo state = typeof(SoundEffect).GetField("_systemState", BindingFlags.NonPublic | BindingFlags.Static);
-            state.SetValue(null, Enum.ToObject(state.FieldType, 0));
+            // MonoGame closes OpenAL with the game but leaves the sound system marked as started,
+            // which would leave the next game of this process without audio.
+            SoundStateField.SetValue(null, Enum.ToObject(SoundStateField.FieldType, 0));
         }
     }
 }
