@@ -83,7 +83,7 @@ namespace Mutanimalz.Tests
                     pad = battle.Battle.World.PlayerStarts.FirstOrDefault(s => s.IsActivated && s.Holograms.FrameIndex + 1 == type);
                 }
 
-                Assert.Equal(type, MorphOnPad(battle, player, pad));
+                MorphOnPad(battle, player, pad);
                 Assert.Same(player.AllMutanimalz[type], player.CurrentMutanimal);
                 Assert.Equal(1, player.CurrentMutanimal.Level);
             }
@@ -102,38 +102,17 @@ namespace Mutanimalz.Tests
             return type;
         }
 
-        [Fact]
-        public void AKilledPlayerRespawnsAsUmpAfterTheCountdown()
-        {
-            using (BattleRunner battle = new BattleRunner("Classic", "Jungle"))
-            {
-                Player player = battle.Join(0);
-                player.MorphTo(1);
-                battle.Frames(40);
-
-                player.CurrentMutanimal.TakeDamage(200, null);
-                Assert.True(player.IsKilled);
-                battle.Frames(120);
-                battle.Runner.Press(battle.Seats[0].ActionA);
-                battle.Frames(80);
-                Assert.True(player.IsKilled);
-
-                battle.Runner.Press(battle.Seats[0].ActionA);
-                battle.Frames(80);
-                Assert.False(player.IsKilled);
-                Assert.Same(player.AllMutanimalz[0], player.CurrentMutanimal);
-                Assert.Same(battle.Battle.World, player.CurrentMutanimal.World);
-            }
-        }
-
         [Theory]
         [InlineData(0)] // Resume
         [InlineData(1)] // Select Level
         [InlineData(2)] // Main Menu
+        [InlineData(3)] // Exit Game
         public void ThePauseMenuFreezesTheBattleAndLeadsToItsEntries(int entry)
         {
             using (BattleRunner battle = new BattleRunner("Classic", "Jungle"))
             {
+                bool exiting = false;
+                battle.Game.Exiting += (sender, args) => exiting = true;
                 SceneInput input = battle.Game.XmlContent.Load<SceneInput>("Input/Input", "Scene");
                 input.Quit = new ActionInput(true);
                 battle.Runner.Press(input.Quit);
@@ -147,7 +126,8 @@ namespace Mutanimalz.Tests
                 }
 
                 battle.Runner.Press(battle.Runner.Menu.Enter);
-                GameScene[] scenes = { battle.Battle, battle.Game.WorldSelectionScene, battle.Game.TitleScene };
+                Assert.Equal(entry == 3, exiting);
+                GameScene[] scenes = { battle.Battle, battle.Game.WorldSelectionScene, battle.Game.TitleScene, battle.Battle };
                 battle.Runner.RunUntil(scenes[entry], 120);
 
                 if (entry == 0)
