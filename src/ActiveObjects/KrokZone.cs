@@ -64,7 +64,9 @@ namespace Mutanimalz.ActiveObjects
                 // 17% of the remaining distance.
                 _krokPosition += 0.0108f * t * (_fodder.Position - _krokPosition);
 
-                if (_fodder.Body.Velocity.Y >= 0 && _fodder.Position.Y >= _krokPosition.Y)
+                // Within a pixel: closing a share of the gap each frame, the croc never quite
+                // reaches the feet of a body at rest.
+                if (_fodder.Body.Velocity.Y >= 0 && _fodder.Position.Y + 1f >= _krokPosition.Y)
                 {
                     _fodder.Killed(this);
                 }
