@@ -165,7 +165,7 @@ namespace Mutanimalz.Tests
                 World world = b.Battle.World;
                 Worm worm = world.Actors.OfType<Worm>().Single();
                 ProjectileFactory meteors = world.Actors.OfType<ProjectileFactory>().Single();
-                // The worm and the meteors hit at random; they wait for their own checks.
+                // The worm and the meteors hit at random; each waits for its own check.
                 world.Remove(worm);
                 meteors.IsActivated = false;
                 Player p = b.Join(0), q = b.Join(1);
@@ -212,12 +212,6 @@ namespace Mutanimalz.Tests
                 Assert.Equal(3, bounces);
                 Assert.Equal(Vector2.Zero, block.Body.Velocity);
 
-                // Worm: after its warning it bursts up under a fighter and eats it.
-                world.Add(worm);
-                Assert.True(Run(b, 13, () => worm.IsActivated));
-                Place(p, worm.Position.X, 320);
-                Assert.True(Run(b, 4, () => p.IsKilled));
-
                 // ProjectileFactory: a meteor falls from the zone above and deals 100.
                 meteors.IsActivated = true;
                 Meteor meteor = null;
@@ -227,6 +221,13 @@ namespace Mutanimalz.Tests
                 Place(q, meteor.Position.X, meteor.Position.Y + 10);
                 Run(b, 0.1f);
                 Assert.True(health - n.HealthPoints >= 100);
+                meteors.IsActivated = false;
+
+                // Worm: after its warning it bursts up under a fighter and eats it.
+                world.Add(worm);
+                Assert.True(Run(b, 13, () => worm.IsActivated));
+                Place(p, worm.Position.X, 320);
+                Assert.True(Run(b, 4, () => p.IsKilled));
             }
         }
 
