@@ -1,7 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.Reflection;
 using Bismuth.Framework.Input;
 using Bismuth.Framework.SceneFramework;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
 using Xunit;
 
 // The game tests own the one window, and every test shares the static input state.
@@ -16,6 +19,10 @@ namespace Mutanimalz.Tests
     public sealed class GameRunner : IDisposable
     {
         private static readonly FieldInfo CurrentSceneField = typeof(SceneManager).GetField("_currentScene", BindingFlags.NonPublic | BindingFlags.Instance);
+        private static readonly FieldInfo TimerField = typeof(Game).GetField("_gameTimer", BindingFlags.NonPublic | BindingFlags.Instance);
+        private static readonly FieldInfo PreviousTicksField = typeof(Game).GetField("_previousTicks", BindingFlags.NonPublic | BindingFlags.Instance);
+        private static readonly FieldInfo AccumulatedTimeField = typeof(Game).GetField("_accumulatedElapsedTime", BindingFlags.NonPublic | BindingFlags.Instance);
+        private static readonly FieldInfo SoundStateField = typeof(SoundEffect).GetField("_systemState", BindingFlags.NonPublic | BindingFlags.Static);
 
         public MutanimalzGame Game { get; private set; }
         public MenuInput Menu { get; private set; }
@@ -50,14 +57,25 @@ namespace Mutanimalz.Tests
         }
 
         /// <summary>
-        /// Presses for one frame, then releases for one.
+        /// Presses for one update, then releases for one.
         /// </summary>
         public void Press(ActionInput input)
         {
             input.UpdateNetworkState(true);
-            Frames(1);
+            RunOneUpdate();
             input.UpdateNetworkState(false);
-            Frames(1);
+            RunOneUpdate();
+        }
+
+        /// <summary>
+        /// A frame the game has to catch up on runs several updates, which would hold a press
+        /// through all of them; this frame is made one update long.
+        /// </summary>
+        private void RunOneUpdate()
+        {
+            PreviousTicksField.SetValue(Game, ((Stopwatch)TimerField.GetValue(Game)).Elapsed.Ticks);
+            AccumulatedTimeField.SetValue(Game, Game.TargetElapsedTime);
+            Game.RunOneFrame();
         }
 
         /// <summary>
@@ -76,6 +94,9 @@ namespace Mutanimalz.Tests
         public void Dispose()
         {
             Game.Dispose();
+            // MonoGame closes OpenAL with the game but leaves the sound system marked as started,
+            // which would leave the next game of this process without audio.
+            SoundStateField.SetValue(null, Enum.ToObject(SoundStateField.FieldType, 0));
         }
     }
 }
