@@ -1,0 +1,193 @@
+using System;
+using System.IO;
+using System.Linq;
+using Bismuth.Framework.Input;
+using Microsoft.Xna.Framework;
+using Mutanimalz.GameObjects;
+using Mutanimalz.GameRules;
+using Mutanimalz.Scenes;
+using Mutanimalz.Inventories;
+using Mutanimalz.Inventories.PowerUps;
+using Mutanimalz.Statistics;
+using Xunit;
+
+namespace Mutanimalz.Tests
+{
+    /// <summary>
+    /// The game modes in real battles: seat 0 joins first (team A, red, in team modes), seat 1
+    /// second (team B, blue); damage is dealt the way attacks deal it.
+    /// </summary>
+    public class ModeTests
+    {
+        private static readonly string ReplayFolder = Path.Combine(Path.GetDirectoryName(typeof(MutanimalzGame).Assembly.Location), "Replays");
+
+        /// <summary>
+        /// The replays beside the assembly, where the recorder writes; null without the folder.
+        /// </summary>
+        internal static string[] ReplayFiles()
+        {
+            return Directory.Exists(ReplayFolder) ? Directory.GetFiles(ReplayFolder) : null;
+        }
+
+        internal static void DeleteReplays(string[] before)
+        {
+            if (before == null)
+            {
+                Directory.Delete(ReplayFolder, true);
+                return;
+            }
+
+            foreach (string file in Directory.GetFiles(ReplayFolder).Except(before))
+            {
+                File.Delete(file);
+            }
+        }
+
+        internal static Player Join(BattleRunner battle, int seat)
+        {
+            if (!battle.Battle.GameRules.IsTeamPlay)
+            {
+                return battle.Join(seat);
+            }
+
+            // The first press joins and asks for a team; the second spawns with the side held.
+            battle.Runner.Press(battle.Seats[seat].ActionA);
+            ActionInput side = seat == 0 ? battle.Seats[seat].Left : battle.Seats[seat].Right;
+            side.UpdateNetworkState(true);
+            Player player = battle.Join(seat);
+            side.UpdateNetworkState(false);
+            return player;
+        }
+
+        internal static void RunUntil(BattleRunner battle, Func<bool> condition)
+        {
+            for (int i = 0; i < 900 && !condition(); i++)
+            {
+                battle.Frames(1);
+            }
+
+            Assert.True(condition());
+        }
+
+        [Theory]
+        [InlineData("Classic", 250, 250, 0)]
+        [InlineData("Team Classic", 250, 250, 0)]
+        [InlineData("Deathmatch", 1, 1, 0)]
+        [InlineData("Team Deathmatch", 1, 1, 0)]
+        [InlineData("Survival", 1, 1, 0)]
+        public void AKillScoresByTheModesRuleAndWins(string rules, int winningScore, int killerScore, int victimScore)
+        {
+            using (BattleRunner battle = new BattleRunner(rules, "Jungle"))
+            {
+                BattleScene scene = battle.Battle;
+                scene.GameRules.Info.WinningScore = winningScore;
+                Player victim = Join(battle, 0);
+                Player killer = Join(battle, 1);
+                // The spawn shield would spare the victim's life in Survival.
+                victim.CurrentMutanimal.Inventory.RemoveAll(item => item is SuperShieldPowerUp);
+
+                victim.CurrentMutanimal.TakeDamage(200, killer.CurrentMutanimal);
+
+                Assert.True(victim.IsKilled);
+                Assert.Equal(new[] { victimScore, killerScore }, new[] { victim.Score, killer.Score });
+                if (scene.GameRules.IsTeamPlay)
+                {
+                    Assert.Equal(new[] { 0, killerScore }, new[] { scene.TeamAPanel.Score, scene.TeamBPanel.Score });
+                    Assert.Equal(1, scene.WinnerPlayerIndex);
+                }
+                else
+                {
+                    Assert.Equal(killer.PlayerIndex, scene.WinnerPlayerIndex);
+                }
+            }
+        }
+
+        [Theory]
+        [InlineData("Domination")]
+        [InlineData("Team Domination")]
+        public void AHeldMarkerMultipliesDamageAndScoresEveryThreeSeconds(string rules)
+        {
+            using (BattleRunner battle = new BattleRunner(rules, "Wasteland"))
+            {
+                BattleScene scene = battle.Battle;
+                scene.GameRules.Info.WinningScore = 21;
+                Player victim = Join(battle, 0);
+                Player holder = Join(battle, 1);
+                Func<int> score = () => scene.GameRules.IsTeamPlay ? scene.TeamBPanel.Score : holder.Score;
+                // Ump takes no marker.
+                holder.MorphTo(1);
+                RunUntil(battle, () => !holder.IsMorphing);
+                DominationMarker marker = scene.World.Actors.OfType<DominationMarker>().OrderBy(m => m.Position.X).Last();
+                holder.CurrentMutanimal.Position = marker.Position - new Vector2(0, 16);
+                RunUntil(battle, () => marker.Owner == holder.CurrentMutanimal);
+
+                victim.CurrentMutanimal.TakeDamage(20, holder.CurrentMutanimal);
+                Assert.Equal(20, score());
+
+                RunUntil(battle, () => scene.WinnerPlayerIndex > 0);
+                Assert.Equal(21, score());
+            }
+        }
+
+        [Fact]
+        public void TheBallCarrierScoresItsDamageAndThreeASecondAndAHitDropsTheBall()
+        {
+            using (BattleRunner battle = new BattleRunner("Battle Ball", "Jungle"))
+            {
+                BattleScene scene = battle.Battle;
+                scene.GameRules.Info.WinningScore = 23;
+                Player victim = Join(battle, 0);
+                Player carrier = Join(battle, 1);
+                // Ump takes no ball; a finished morph keeps the ball off for 2 s.
+                carrier.MorphTo(1);
+                RunUntil(battle, () => !carrier.IsMorphing);
+                BattleBall ball = ((BattleBallGameRules)scene.GameRules).BattleBall;
+                RunUntil(battle, () =>
+                {
+                    ball.Position = carrier.CurrentMutanimal.Position;
+                    return ball.Owner == carrier.CurrentMutanimal;
+                });
+
+                victim.CurrentMutanimal.TakeDamage(20, carrier.CurrentMutanimal);
+                Assert.Equal(20, carrier.Score);
+
+                RunUntil(battle, () => scene.WinnerPlayerIndex == carrier.PlayerIndex);
+                Assert.Equal(23, carrier.Score);
+
+                carrier.CurrentMutanimal.TakeDamage(10, victim.CurrentMutanimal);
+                Assert.Null(ball.Owner);
+            }
+        }
+
+        [Fact]
+        public void TheWinnerOverlayLeadsToTheStatisticsGraphOnEnterAfterFrame32()
+        {
+            string[] before = ReplayFiles();
+            try
+            {
+                using (BattleRunner battle = new BattleRunner("Classic", "Jungle"))
+                {
+                    battle.Battle.GameRules.Info.WinningScore = 40;
+                    Player loser = battle.Join(0);
+                    Player winner = battle.Join(1);
+                    loser.CurrentMutanimal.TakeDamage(40, winner.CurrentMutanimal);
+
+                    battle.Runner.Press(battle.Runner.Menu.Enter);
+                    Assert.Same(battle.Battle, battle.Runner.Scene);
+
+                    battle.Frames(40);
+                    battle.Runner.Press(battle.Runner.Menu.Enter);
+                    battle.Runner.RunUntil(battle.Game.StatisticsScene, 120);
+
+                    Graph graph = battle.Game.StatisticsScene.Statistics.ScoreGraph;
+                    Assert.Equal(40, ((Axis)graph.YAxis).Max);
+                    Assert.Equal(new[] { "P1:0", "P2:40" }, graph.Series.Select(s => s.Individual.Name + ":" + s.Points.Last().Y));
+                }
+            }
+            finally
+            {
+                DeleteReplays(before);
+            }
+        }
+    }
+}
