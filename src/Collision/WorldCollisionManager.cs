@@ -385,7 +385,9 @@ namespace Mutanimalz.Collision
                     BoundingBox2D previousActorBoundingBox = body.BoundingBox + body.PreviousPosition;
                     BoundingBox2D tileBoundingBox = tile.BoundingBox + TileVector.ToVector(cell, TileMap.TileSize);
                     
-                    if (actorBoundingBox.Max.Y <= tileBoundingBox.Min.Y || previousActorBoundingBox.Max.Y > tileBoundingBox.Min.Y)
+                    // The tile space lets a box less than 0.001 inside a tile pass as touching,
+                    // so a bottom that little past the top last frame still counts as above it.
+                    if (actorBoundingBox.Max.Y <= tileBoundingBox.Min.Y || previousActorBoundingBox.Max.Y > tileBoundingBox.Min.Y + 0.001f)
                         return false;
                 }
             }
