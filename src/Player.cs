@@ -398,6 +398,7 @@ namespace Mutanimalz
             // Down is shared with teleport activation, so one press can both request a morph and
             // start a warp.
             CurrentMutanimal.IsMorphRequested = (!this.IsMorphing && Input.Down.IsPressedOnce);
+            CurrentMutanimal.RestoreInfo();
         }
 
         private void SelectTeamUpdate(GameTime gameTime)

@@ -319,8 +319,7 @@ namespace Mutanimalz.GameObjects
 
         /// <summary>
         /// Counts down the stun and the morph time (only for the morphed forms; at 0 the player
-        /// morphs back to the base form), picks the animation unless attacking, and restores
-        /// BaseInfo from the level before the carried items update.
+        /// morphs back to the base form) and picks the animation unless attacking.
         /// </summary>
         public override void Update(GameTime gameTime)
         {
@@ -346,9 +345,17 @@ namespace Mutanimalz.GameObjects
                     ChangeAnimation(Body.Velocity.Y < 0f ? JumpAnimation : FallAnimation);
             }
 
-            _levels[Level].CopyTo(BaseInfo);
-
             base.Update(gameTime);
+        }
+
+        /// <summary>
+        /// BaseInfo back to the level's values once the player has acted on it; the carried items
+        /// and the battle ball, whatever their order in the world, scale it again for the next
+        /// frame.
+        /// </summary>
+        public void RestoreInfo()
+        {
+            _levels[Level].CopyTo(BaseInfo);
         }
 
         public override void Draw(GameTime gameTime, Vector2 position)
