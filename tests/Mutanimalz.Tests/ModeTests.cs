@@ -130,12 +130,11 @@ namespace Mutanimalz.Tests
         }
 
         [Fact]
-        public void TheBallCarrierScoresItsDamageAndThreeASecondAndAHitDropsTheBall()
+        public void TheBallCarrierRunsSlowerAndScoresItsDamageAndThreeASecondUntilHit()
         {
             using (BattleRunner battle = new BattleRunner("Battle Ball", "Jungle"))
             {
                 BattleScene scene = battle.Battle;
-                scene.GameRules.Info.WinningScore = 23;
                 Player victim = Join(battle, 0);
                 Player carrier = Join(battle, 1);
                 // Ump takes no ball; a finished morph keeps the ball off for 2 s.
@@ -148,11 +147,20 @@ namespace Mutanimalz.Tests
                     return ball.Owner == carrier.CurrentMutanimal;
                 });
 
-                victim.CurrentMutanimal.TakeDamage(20, carrier.CurrentMutanimal);
-                Assert.Equal(20, carrier.Score);
+                ActionInput run = carrier.CurrentMutanimal.Position.X < 320 ? battle.Seats[1].Right : battle.Seats[1].Left;
+                run.UpdateNetworkState(true);
+                battle.Frames(10);
+                float speed = scene.Levels.Single(l => l.Name == "Beast").Levels[0].MovementSpeed;
+                Assert.Equal(0.7f * speed, Math.Abs(carrier.CurrentMutanimal.Body.Velocity.X), 1);
+                run.UpdateNetworkState(false);
 
+                int score = carrier.Score;
+                victim.CurrentMutanimal.TakeDamage(20, carrier.CurrentMutanimal);
+                Assert.Equal(score + 20, carrier.Score);
+
+                scene.GameRules.Info.WinningScore = carrier.Score + 3;
                 RunUntil(battle, () => scene.WinnerPlayerIndex == carrier.PlayerIndex);
-                Assert.Equal(23, carrier.Score);
+                Assert.Equal(scene.GameRules.Info.WinningScore, carrier.Score);
 
                 carrier.CurrentMutanimal.TakeDamage(10, victim.CurrentMutanimal);
                 Assert.Null(ball.Owner);
