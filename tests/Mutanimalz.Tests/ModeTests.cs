@@ -103,6 +103,52 @@ namespace Mutanimalz.Tests
         }
 
         [Theory]
+        [InlineData("Classic", 1, false, 100, 50, 0)]
+        [InlineData("Classic", 0, false, 100, 100, 0)]
+        [InlineData("Deathmatch", 1, false, 1, 0, 0)]
+        [InlineData("Deathmatch", 1, true, 1, 1, 1)]
+        public void ADeathWithoutAKillerCostsByTheModesRule(string rules, int creature, bool hitFirst, int score, int victimScore, int hitterScore)
+        {
+            using (BattleRunner battle = new BattleRunner(rules, "Jungle"))
+            {
+                Player victim = Join(battle, 0);
+                Player hitter = Join(battle, 1);
+                victim.CurrentMutanimal.Inventory.RemoveAll(item => item is SuperShieldPowerUp);
+                victim.MorphTo(creature);
+                RunUntil(battle, () => !victim.IsMorphing);
+                victim.Score = score;
+
+                // A hit within the last 2 s takes the credit in Deathmatch.
+                if (hitFirst)
+                {
+                    victim.CurrentMutanimal.TakeDamage(10, hitter.CurrentMutanimal);
+                }
+
+                victim.CurrentMutanimal.Killed(null);
+
+                Assert.Equal(new[] { victimScore, hitterScore }, new[] { victim.Score, hitter.Score });
+            }
+        }
+
+        [Theory]
+        [InlineData("Classic", 200)]
+        [InlineData("Deathmatch", 115)]
+        [InlineData("Survival", 100)]
+        public void AFinishedMorphIntoAnotherCreatureHealsByTheModesRule(string rules, int health)
+        {
+            using (BattleRunner battle = new BattleRunner(rules, "Jungle"))
+            {
+                Player player = Join(battle, 0);
+                player.CurrentMutanimal.HealthPoints = 100;
+
+                player.MorphTo(1);
+                RunUntil(battle, () => !player.IsMorphing);
+
+                Assert.Equal(health, player.CurrentMutanimal.HealthPoints);
+            }
+        }
+
+        [Theory]
         [InlineData("Domination")]
         [InlineData("Team Domination")]
         public void AHeldMarkerMultipliesDamageAndScoresEveryThreeSeconds(string rules)
