@@ -156,6 +156,8 @@ namespace Mutanimalz.Tests
             using (BattleRunner battle = new BattleRunner(rules, "Wasteland"))
             {
                 BattleScene scene = battle.Battle;
+                // The worm and the meteors would kill by chance.
+                scene.World.Actors.Where(a => a is ActiveObjects.Worm || a is ProjectileFactory).ToList().ForEach(scene.World.Remove);
                 scene.GameRules.Info.WinningScore = 21;
                 Player victim = Join(battle, 0);
                 Player holder = Join(battle, 1);
