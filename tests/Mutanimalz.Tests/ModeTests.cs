@@ -103,6 +103,52 @@ namespace Mutanimalz.Tests
         }
 
         [Theory]
+        [InlineData("Classic", 1, false, 100, 50, 0)]
+        [InlineData("Classic", 0, false, 100, 100, 0)]
+        [InlineData("Deathmatch", 1, false, 1, 0, 0)]
+        [InlineData("Deathmatch", 1, true, 1, 1, 1)]
+        public void ADeathWithoutAKillerCostsByTheModesRule(string rules, int creature, bool hitFirst, int score, int victimScore, int hitterScore)
+        {
+            using (BattleRunner battle = new BattleRunner(rules, "Jungle"))
+            {
+                Player victim = Join(battle, 0);
+                Player hitter = Join(battle, 1);
+                victim.CurrentMutanimal.Inventory.RemoveAll(item => item is SuperShieldPowerUp);
+                victim.MorphTo(creature);
+                RunUntil(battle, () => !victim.IsMorphing);
+                victim.Score = score;
+
+                // A hit within the last 2 s takes the credit in Deathmatch.
+                if (hitFirst)
+                {
+                    victim.CurrentMutanimal.TakeDamage(10, hitter.CurrentMutanimal);
+                }
+
+                victim.CurrentMutanimal.Killed(null);
+
+                Assert.Equal(new[] { victimScore, hitterScore }, new[] { victim.Score, hitter.Score });
+            }
+        }
+
+        [Theory]
+        [InlineData("Classic", 200)]
+        [InlineData("Deathmatch", 115)]
+        [InlineData("Survival", 100)]
+        public void AFinishedMorphIntoAnotherCreatureHealsByTheModesRule(string rules, int health)
+        {
+            using (BattleRunner battle = new BattleRunner(rules, "Jungle"))
+            {
+                Player player = Join(battle, 0);
+                player.CurrentMutanimal.HealthPoints = 100;
+
+                player.MorphTo(1);
+                RunUntil(battle, () => !player.IsMorphing);
+
+                Assert.Equal(health, player.CurrentMutanimal.HealthPoints);
+            }
+        }
+
+        [Theory]
         [InlineData("Domination")]
         [InlineData("Team Domination")]
         public void AHeldMarkerMultipliesDamageAndScoresEveryThreeSeconds(string rules)
@@ -110,6 +156,8 @@ namespace Mutanimalz.Tests
             using (BattleRunner battle = new BattleRunner(rules, "Wasteland"))
             {
                 BattleScene scene = battle.Battle;
+                // The worm and the meteors would kill by chance.
+                scene.World.Actors.Where(a => a is ActiveObjects.Worm || a is ProjectileFactory).ToList().ForEach(scene.World.Remove);
                 scene.GameRules.Info.WinningScore = 21;
                 Player victim = Join(battle, 0);
                 Player holder = Join(battle, 1);
@@ -130,12 +178,11 @@ namespace Mutanimalz.Tests
         }
 
         [Fact]
-        public void TheBallCarrierScoresItsDamageAndThreeASecondAndAHitDropsTheBall()
+        public void TheBallCarrierRunsSlowerAndScoresItsDamageAndThreeASecondUntilHit()
         {
             using (BattleRunner battle = new BattleRunner("Battle Ball", "Jungle"))
             {
                 BattleScene scene = battle.Battle;
-                scene.GameRules.Info.WinningScore = 23;
                 Player victim = Join(battle, 0);
                 Player carrier = Join(battle, 1);
                 // Ump takes no ball; a finished morph keeps the ball off for 2 s.
@@ -148,11 +195,20 @@ namespace Mutanimalz.Tests
                     return ball.Owner == carrier.CurrentMutanimal;
                 });
 
-                victim.CurrentMutanimal.TakeDamage(20, carrier.CurrentMutanimal);
-                Assert.Equal(20, carrier.Score);
+                ActionInput run = carrier.CurrentMutanimal.Position.X < 320 ? battle.Seats[1].Right : battle.Seats[1].Left;
+                run.UpdateNetworkState(true);
+                battle.Frames(10);
+                float speed = scene.Levels.Single(l => l.Name == "Beast").Levels[0].MovementSpeed;
+                Assert.Equal(0.7f * speed, Math.Abs(carrier.CurrentMutanimal.Body.Velocity.X), 1);
+                run.UpdateNetworkState(false);
 
+                int score = carrier.Score;
+                victim.CurrentMutanimal.TakeDamage(20, carrier.CurrentMutanimal);
+                Assert.Equal(score + 20, carrier.Score);
+
+                scene.GameRules.Info.WinningScore = carrier.Score + 3;
                 RunUntil(battle, () => scene.WinnerPlayerIndex == carrier.PlayerIndex);
-                Assert.Equal(23, carrier.Score);
+                Assert.Equal(scene.GameRules.Info.WinningScore, carrier.Score);
 
                 carrier.CurrentMutanimal.TakeDamage(10, victim.CurrentMutanimal);
                 Assert.Null(ball.Owner);
