@@ -23,16 +23,6 @@ namespace Mutanimalz.Tests
             mutanimal.Inventory.Add(powerUp);
         }
 
-        private static void RunUntil(BattleRunner battle, Func<bool> condition)
-        {
-            for (int i = 0; i < 600 && !condition(); i++)
-            {
-                battle.Frames(1);
-            }
-
-            Assert.True(condition());
-        }
-
         [Fact]
         public void DamageIsAmplifiedByTheAttackerAndReducedByTheTargetBeforeHealthFalls()
         {
@@ -58,7 +48,7 @@ namespace Mutanimalz.Tests
 
                 // The shield goes along into Spikey, whose curled-up defence halves once more.
                 target.MorphTo(2);
-                RunUntil(battle, () => !target.IsMorphing);
+                battle.RunUntil(() => !target.IsMorphing, 600);
                 battle.Runner.Press(battle.Seats[1].ActionB);
                 Assert.True(((Spikey)target.CurrentMutanimal).IsDefenceMode);
                 Assert.Equal(20, hit());
@@ -87,7 +77,7 @@ namespace Mutanimalz.Tests
                 battle.Runner.Press(battle.Seats[1].ActionA);
                 Assert.True(target.IsKilled);
 
-                RunUntil(battle, () => target.SpawnCountDown <= 0f);
+                battle.RunUntil(() => target.SpawnCountDown <= 0f, 600);
                 battle.Join(1);
                 Assert.False(target.IsKilled);
                 Assert.Equal(200, target.CurrentMutanimal.HealthPoints);
@@ -104,11 +94,11 @@ namespace Mutanimalz.Tests
                 Player player = battle.Join(0);
 
                 player.MorphTo(1);
-                RunUntil(battle, () => !player.IsMorphing);
+                battle.RunUntil(() => !player.IsMorphing, 600);
                 Mutanimal beast = player.CurrentMutanimal;
                 Assert.Same(player.AllMutanimalz[1], beast);
 
-                RunUntil(battle, () => player.CurrentMutanimal == player.AllMutanimalz[0]);
+                battle.RunUntil(() => player.CurrentMutanimal == player.AllMutanimalz[0], 600);
                 Assert.NotNull(player.CurrentMutanimal.World);
                 Assert.Null(beast.World);
             }

@@ -78,6 +78,19 @@ namespace Mutanimalz.Tests
             return player;
         }
 
+        /// <summary>
+        /// Runs frames until the condition holds, at most the given number.
+        /// </summary>
+        public void RunUntil(Func<bool> condition, int maxFrames)
+        {
+            for (int i = 0; i < maxFrames && !condition(); i++)
+            {
+                Frames(1);
+            }
+
+            Assert.True(condition());
+        }
+
         public void Dispose()
         {
             Runner.Dispose();

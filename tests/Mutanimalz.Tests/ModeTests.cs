@@ -59,16 +59,6 @@ namespace Mutanimalz.Tests
             return player;
         }
 
-        internal static void RunUntil(BattleRunner battle, Func<bool> condition)
-        {
-            for (int i = 0; i < 900 && !condition(); i++)
-            {
-                battle.Frames(1);
-            }
-
-            Assert.True(condition());
-        }
-
         [Theory]
         [InlineData("Classic", 250, 250, 0)]
         [InlineData("Team Classic", 250, 250, 0)]
@@ -115,7 +105,7 @@ namespace Mutanimalz.Tests
                 Player hitter = Join(battle, 1);
                 victim.CurrentMutanimal.Inventory.RemoveAll(item => item is SuperShieldPowerUp);
                 victim.MorphTo(creature);
-                RunUntil(battle, () => !victim.IsMorphing);
+                battle.RunUntil(() => !victim.IsMorphing, 900);
                 victim.Score = score;
 
                 // A hit within the last 2 s takes the credit in Deathmatch.
@@ -142,7 +132,7 @@ namespace Mutanimalz.Tests
                 player.CurrentMutanimal.HealthPoints = 100;
 
                 player.MorphTo(1);
-                RunUntil(battle, () => !player.IsMorphing);
+                battle.RunUntil(() => !player.IsMorphing, 900);
 
                 Assert.Equal(health, player.CurrentMutanimal.HealthPoints);
             }
@@ -164,15 +154,15 @@ namespace Mutanimalz.Tests
                 Func<int> score = () => scene.GameRules.IsTeamPlay ? scene.TeamBPanel.Score : holder.Score;
                 // Ump takes no marker.
                 holder.MorphTo(1);
-                RunUntil(battle, () => !holder.IsMorphing);
+                battle.RunUntil(() => !holder.IsMorphing, 900);
                 DominationMarker marker = scene.World.Actors.OfType<DominationMarker>().OrderBy(m => m.Position.X).Last();
                 holder.CurrentMutanimal.Position = marker.Position - new Vector2(0, 16);
-                RunUntil(battle, () => marker.Owner == holder.CurrentMutanimal);
+                battle.RunUntil(() => marker.Owner == holder.CurrentMutanimal, 900);
 
                 victim.CurrentMutanimal.TakeDamage(20, holder.CurrentMutanimal);
                 Assert.Equal(20, score());
 
-                RunUntil(battle, () => scene.WinnerPlayerIndex > 0);
+                battle.RunUntil(() => scene.WinnerPlayerIndex > 0, 900);
                 Assert.Equal(21, score());
             }
         }
@@ -187,13 +177,13 @@ namespace Mutanimalz.Tests
                 Player carrier = Join(battle, 1);
                 // Ump takes no ball; a finished morph keeps the ball off for 2 s.
                 carrier.MorphTo(1);
-                RunUntil(battle, () => !carrier.IsMorphing);
+                battle.RunUntil(() => !carrier.IsMorphing, 900);
                 BattleBall ball = ((BattleBallGameRules)scene.GameRules).BattleBall;
-                RunUntil(battle, () =>
+                battle.RunUntil(() =>
                 {
                     ball.Position = carrier.CurrentMutanimal.Position;
                     return ball.Owner == carrier.CurrentMutanimal;
-                });
+                }, 900);
 
                 ActionInput run = carrier.CurrentMutanimal.Position.X < 320 ? battle.Seats[1].Right : battle.Seats[1].Left;
                 run.UpdateNetworkState(true);
@@ -207,7 +197,7 @@ namespace Mutanimalz.Tests
                 Assert.Equal(score + 20, carrier.Score);
 
                 scene.GameRules.Info.WinningScore = carrier.Score + 3;
-                RunUntil(battle, () => scene.WinnerPlayerIndex == carrier.PlayerIndex);
+                battle.RunUntil(() => scene.WinnerPlayerIndex == carrier.PlayerIndex, 900);
                 Assert.Equal(scene.GameRules.Info.WinningScore, carrier.Score);
 
                 carrier.CurrentMutanimal.TakeDamage(10, victim.CurrentMutanimal);

@@ -47,10 +47,10 @@ namespace Mutanimalz.Tests
 
                     // Only inputs are recorded: the attacker morphs on a Beast pad and punches.
                     PlayerStart pad = null;
-                    ModeTests.RunUntil(battle, () => (pad = game.BattleScene.World.PlayerStarts.FirstOrDefault(p => p.IsActivated && p.Color == ColorHelper.BeastColor)) != null);
+                    battle.RunUntil(() => (pad = game.BattleScene.World.PlayerStarts.FirstOrDefault(p => p.IsActivated && p.Color == ColorHelper.BeastColor)) != null, 900);
                     WalkTo(battle, seat, attacker, pad.Position.X, 6);
                     battle.Runner.Press(seat.Down);
-                    ModeTests.RunUntil(battle, () => attacker.CurrentMutanimal is Beast && !attacker.IsMorphing);
+                    battle.RunUntil(() => attacker.CurrentMutanimal is Beast && !attacker.IsMorphing, 900);
                     for (int i = 0; i < 20 && game.BattleScene.WinnerPlayerIndex == 0; i++)
                     {
                         WalkTo(battle, seat, attacker, victim.CurrentMutanimal.Position.X, 16);
