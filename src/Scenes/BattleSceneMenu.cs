@@ -81,6 +81,7 @@ namespace Mutanimalz.Scenes
                 // All items are shifted up 40 after positioning, so the listed Y values are 40
                 // above where they are drawn.
                 menuItem.Position.Y -= 40f;
+                menuItem.Floor = menuItem.Position.Y;
             }
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Bismuth.Framework.Input;
 using Bismuth.Framework.SceneFramework;
@@ -116,6 +117,10 @@ namespace Mutanimalz.Tests
                 SceneInput input = battle.Game.XmlContent.Load<SceneInput>("Input/Input", "Scene");
                 input.Quit = new ActionInput(true);
                 battle.Runner.Press(input.Quit);
+
+                // The entries stay one under another where the menu placed them.
+                object menu = MenuTests.Field<object>(battle.Battle, "_menu");
+                Assert.Equal(new[] { 140f, 170f, 200f, 250f }, MenuTests.Field<List<MenuItem>>(menu, "_menuItems").Select(item => item.Position.Y));
 
                 battle.Runner.Press(battle.Seats[0].ActionA);
                 Assert.False(battle.Battle.Players[0].IsPlaying);

@@ -15,7 +15,7 @@ namespace Mutanimalz.Tests
     /// </summary>
     public class MenuTests
     {
-        private static T Field<T>(object target, string name)
+        internal static T Field<T>(object target, string name)
         {
             return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
         }
