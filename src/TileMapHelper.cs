@@ -30,12 +30,23 @@ namespace Mutanimalz
 
             Line line = new Line(a, b);
 
+            // A vertical segment has no slope: it keeps to its own column, over every row of the
+            // span.
+            if (a.X == b.X)
+                max.X = min.X;
+
             for (int i = min.X; i <= max.X; i++)
             {
                 // Y is taken at the left and right edge of column i and divided by the tile width,
                 // so the map's tiles are treated as square.
                 int y1 = (int)line.GetY(i * tileMap.TileSize.X) / tileMap.TileSize.X;
                 int y2 = (int)line.GetY((i + 1) * tileMap.TileSize.X) / tileMap.TileSize.X;
+
+                if (a.X == b.X)
+                {
+                    y1 = min.Y;
+                    y2 = max.Y;
+                }
 
                 // Clamps the rows to the endpoints' own tile span so the line is not followed past
                 // a or b.
@@ -64,7 +75,7 @@ namespace Mutanimalz
             public Line(Vector2 a, Vector2 b)
             {
                 // A vertical segment (equal X) divides by zero here and gives an infinite or NaN
-                // slope.
+                // slope, which IsLignOfSight does not use.
                 _slope = (b.Y - a.Y) / (b.X - a.X);
                 _height = a.Y - (_slope * a.X);
             }
@@ -173,6 +184,11 @@ namespace Mutanimalz
                             Vector2 vector = TileVector.ToVector(v, tileMap.TileSize);
 
                             BoundingBox2D boundingBox = vector + tile.BoundingBox;
+
+                            // The ceiling-rounded range reaches one tile past the clip box, which
+                            // such a tile does not overlap.
+                            if (!boundingBox.Intersects(clip))
+                                continue;
 
                             BoundingBox2D intersection = boundingBox.Intersection(clip);
 

@@ -43,7 +43,7 @@ namespace Mutanimalz
             input.Down = new ActionInput(Keys.Down);
             input.Left = new ActionInput(Keys.Left);
             input.Right = new ActionInput(Keys.Right);
-            input.Right.GamePad1 = new[] { Buttons.DPadUp };
+            input.Right.GamePad1 = new[] { Buttons.DPadRight };
             input.ActionA = new ActionInput(Keys.M);
             input.ActionB = new ActionInput(Keys.N);
 

@@ -75,10 +75,12 @@ namespace Mutanimalz.Audio
         }
 
         /// <summary>
-        /// Throws if no track was added, since Tracks[CurrentTrack] is read directly.
+        /// Throws if no track was added, since Tracks[CurrentTrack] is read directly. A running
+        /// element is stopped first, so its cues do not play on unreferenced.
         /// </summary>
         public void Play()
         {
+            if (IsRunning) Stop();
             IsRunning = true;
             IsCurrent = true;
             CurrentCue = sm.GetCue(Tracks[CurrentTrack]);

@@ -156,7 +156,8 @@ namespace Mutanimalz.GameRules
                 otherMutanimal = projectile.Owner as Mutanimal;
             }
 
-            if (otherMutanimal != null)
+            // As for damage, a kill scores only while no winner is set.
+            if (otherMutanimal != null && Scene.WinnerPlayerIndex == 0)
             {
                 otherMutanimal.Player.Score += _killBouns;
                 if (otherMutanimal.Team == Team.A)

@@ -167,7 +167,7 @@ namespace Mutanimalz.GameRules
                     }
                     else
                     {
-                        if (v.Player.Score > 0)
+                        if (k.Player.Score > 0)
                             TeamScore(k, -1);
 
                         Scene.SpawnPoints(Scene.ParticleEffects.WinPointsParticleEffect, k, -1);

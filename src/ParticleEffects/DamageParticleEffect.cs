@@ -57,9 +57,10 @@ namespace Mutanimalz.ParticleEffects
             _particles.AddLast(particle.Node);
 
             Matrix direction = Matrix.CreateRotationZ(emitter.Rotation);
-            // Spawn offsets and the emitter position are both rotated by the emitter's rotation.
-            particle.Position = Vector2.Transform(Random(InitialPositionMin, InitialPositionMax) + emitter.Position, direction);
-            particle.Velocity = Vector2.Transform(Random(InitialVelocityMin, InitialVelocityMax) + emitter.Velocity, direction);
+            // Spawn offsets and velocities are rotated by the emitter's rotation; the emitter's own
+            // position and velocity are added as they are.
+            particle.Position = Vector2.Transform(Random(InitialPositionMin, InitialPositionMax), direction) + emitter.Position;
+            particle.Velocity = Vector2.Transform(Random(InitialVelocityMin, InitialVelocityMax), direction) + emitter.Velocity;
             particle.AngularVelocity = Random(InitialRotationVelocityMin, InitialRotationVelocityMax);
             particle.Duration = InitialDuration;
             particle.Timer = 0.0f;

@@ -160,7 +160,7 @@ namespace Mutanimalz.Scenes
             {
                 // The description starts 8 pixels past the picture's right edge, taken from the
                 // picture's width.
-                Game.SpriteBatch.DrawString(Game.PointFont, s[i], new Vector2(176+w+ 8, 280 + 10 * i), Color.YellowGreen);
+                Game.SpriteBatch.DrawString(Game.PointFont, s[i], new Vector2(164+w+ 8, 280 + 10 * i), Color.YellowGreen);
             }
 
 

@@ -121,14 +121,12 @@ namespace Mutanimalz.Scenes
                 // example 20240101120000.mutreplay; any other name is skipped.
                 if (DateTime.TryParseExact(name, "yyyyMMddHHmmss", null, DateTimeStyles.None, out date) == true)
                 {
-                    // This call sits outside the try, so a file that cannot be opened or read
-                    // still propagates out of Initialize.
-                    GameReplayInfo replayInfo = ReadData(files[i].FullName);
                     try
                     {
-
-                        // A missing map info, title or preview texture throws here, and the catch
-                        // drops that replay from the list.
+                        // A file that cannot be opened or read, or a missing map info, title or
+                        // preview texture, throws here, and the catch drops that replay from the
+                        // list.
+                        GameReplayInfo replayInfo = ReadData(files[i].FullName);
                         _menuItems.Add(new ReplayMenuItem()
                         {
                             Text = date + " " + replayInfo.MapInfo.Title,

@@ -325,7 +325,7 @@ namespace Mutanimalz.Scenes
                     Game.SoundManager.GetCue("Menu_Select").Play();
 					Music_Theme.FadeOut(1500);
 					var mapInfo = _mapInfoMatrix[_y, _x];
-					if (mapInfo.Title == "Random")
+					while (mapInfo.Title == "Random")
 						mapInfo = _worldMaps.Maps[Randomizer.GetInt(0, _worldMaps.Maps.Length)];
 
 					Game.LoadWorldMap(mapInfo);

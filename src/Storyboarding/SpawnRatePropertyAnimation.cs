@@ -3,8 +3,7 @@ using Bismuth.Framework.Storyboarding;
 namespace Mutanimalz.Storyboarding
 {
     /// <summary>
-    /// Despite its name, this animates the target's Scale. Target must be an EmitterGameVisual, or
-    /// the cast throws.
+    /// Animates the target's SpawnRate. Target must be an EmitterGameVisual, or the cast throws.
     /// </summary>
     public class SpawnRatePropertyAnimation : PropertyAnimationBase
     {
@@ -24,10 +23,10 @@ namespace Mutanimalz.Storyboarding
             // depends on the easing.
             if (elapsedTime < base.Duration)
             {
-                visual.Scale = base.EasingFunction.Ease(elapsedTime, From, To - From, (float)base.Duration);
+                visual.SpawnRate = base.EasingFunction.Ease(elapsedTime, From, To - From, (float)base.Duration);
                 return;
             }
-            visual.Scale = To;
+            visual.SpawnRate = To;
         }
     }
 }

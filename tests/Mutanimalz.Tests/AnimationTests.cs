@@ -6,6 +6,8 @@ using Bismuth.Framework.Graphics;
 using Bismuth.Framework.Storyboarding;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
+using Bismuth.Framework.Particles;
+using Mutanimalz.Storyboarding;
 using Xunit;
 
 namespace Mutanimalz.Tests
@@ -91,6 +93,18 @@ namespace Mutanimalz.Tests
             storyboard.Update(Elapsed(1));
             Assert.Equal(AnimationState.Finished, storyboard.State);
             Assert.Equal(new Vector2(100, 5), title.Position);
+        }
+
+        [Fact]
+        public void SpawnRateAnimationEasesTheEmittersRate()
+        {
+            EmitterGameVisual visual = new EmitterGameVisual { Emitter = new ParticleEmitter() };
+            SpawnRatePropertyAnimation animation = new SpawnRatePropertyAnimation { Target = visual, BeginTime = 10, Duration = 20, From = 100, To = 500 };
+
+            animation.Update(20);
+            Assert.Equal(300f, visual.SpawnRate, 3);
+            animation.Update(40);
+            Assert.Equal(500f, visual.SpawnRate);
         }
 
         [Fact]

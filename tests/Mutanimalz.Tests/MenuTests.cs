@@ -181,6 +181,16 @@ namespace Mutanimalz.Tests
                 runner.Press(runner.Menu.Enter);
                 runner.RunUntil(game.BattleScene, 60);
                 Assert.Same(maps[3], Field<WorldMapInfo>(game.BattleScene, "_mapInfo"));
+
+                // A map titled Random stands for another map, drawn again while the draw is itself.
+                game.SceneManager.ChangeScene("WorldSelectionScene");
+                runner.Frames(30);
+                WorldMapInfo random = selected();
+                random.Title = "Random";
+                Randomizer.SetSeed(Enumerable.Range(0, 100).First(s => new Random(s).Next(maps.Length) == Array.IndexOf(maps, random)));
+                runner.Press(runner.Menu.Enter);
+                runner.RunUntil(game.BattleScene, 60);
+                Assert.NotSame(random, Field<WorldMapInfo>(game.BattleScene, "_mapInfo"));
             }
         }
 

@@ -19,7 +19,7 @@ namespace Mutanimalz.Tests
     /// </summary>
     public class ModeTests
     {
-        private static readonly string ReplayFolder = Path.Combine(Path.GetDirectoryName(typeof(MutanimalzGame).Assembly.Location), "Replays");
+        internal static readonly string ReplayFolder = Path.Combine(Path.GetDirectoryName(typeof(MutanimalzGame).Assembly.Location), "Replays");
 
         /// <summary>
         /// The replays beside the assembly, where the recorder writes; null without the folder.

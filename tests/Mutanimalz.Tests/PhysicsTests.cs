@@ -14,16 +14,17 @@ namespace Mutanimalz.Tests
     {
         private static readonly GameTime Frame = new GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(16));
 
-        // A 4x4 map of 16-pixel cells: a Block floor on row 3, a Platform at (1, 1) whose box is
-        // the top 4 pixels of its cell, open Air at (2, 1), empty cells elsewhere.
+        // A 4x4 map of 16-pixel cells: a Block floor on row 3, a Solid tile at (3, 2), a Platform
+        // at (1, 1) whose box is the top 4 pixels of its cell, open Air at (2, 1), empty cells
+        // elsewhere.
         private const string MapXml =
             "<TileMapAsset><TileSize><X>16</X><Y>16</Y></TileSize><Tiles>" +
             "<Tile Key='#' TileType='Block' />" +
             "<Tile Key='=' TileType='Platform'><BoundingBox><Min><X>0</X><Y>0</Y></Min><Max><X>16</X><Y>4</Y></Max></BoundingBox></Tile>" +
-            "<Tile Key='~' TileType='Air' /></Tiles>" +
-            "<Rows><Row>....</Row><Row>.=~</Row><Row>....</Row><Row>####</Row></Rows></TileMapAsset>";
+            "<Tile Key='~' TileType='Air' /><Tile Key='S' TileType='Solid' /></Tiles>" +
+            "<Rows><Row>....</Row><Row>.=~</Row><Row>...S</Row><Row>####</Row></Rows></TileMapAsset>";
 
-        private static TileMap LoadMap()
+        internal static TileMap LoadMap()
         {
             TileMapAsset asset = (TileMapAsset)new XmlSerializer(typeof(TileMapAsset)).Deserialize(new StringReader(MapXml));
             return (TileMap)asset.Load(null);
@@ -90,6 +91,17 @@ namespace Mutanimalz.Tests
             Assert.Equal(0f, body.Velocity.Y);
             Assert.True(space.CheckCollision(new Body { Position = new Vector2(x, floorY + 1), BoundingBox = body.BoundingBox }));
             Assert.False(space.CheckCollision(body));
+        }
+
+        [Fact]
+        public void SolidTilesBlockTheLineOfSight()
+        {
+            TileMap map = LoadMap();
+
+            // Straight down onto the Solid tile, straight down the column beside it, and across.
+            Assert.False(TileMapHelper.IsLignOfSight(map, new Vector2(56, 8), new Vector2(56, 44)));
+            Assert.True(TileMapHelper.IsLignOfSight(map, new Vector2(40, 8), new Vector2(40, 44)));
+            Assert.False(TileMapHelper.IsLignOfSight(map, new Vector2(8, 40), new Vector2(56, 36)));
         }
     }
 }

@@ -64,7 +64,9 @@ namespace Mutanimalz.Tests
                     battle.Runner.Press(battle.Runner.Menu.Enter);
                     battle.Runner.RunUntil(game.StatisticsScene, 120);
 
-                    // The list as game-mode selection opens it.
+                    // The list as game-mode selection opens it; a newer file that cannot be read is
+                    // left out.
+                    File.WriteAllText(Path.Combine(ModeTests.ReplayFolder, DateTime.Now.AddDays(1).ToString("yyyyMMddHHmmss") + ".mutreplay"), "Jungle");
                     game.SelectReplayScene.Initialize();
                     game.SceneManager.ChangeScene("SelectReplayScene");
                     ReplayMenuItem item = ((List<ReplayMenuItem>)MenuItemsField.GetValue(game.SelectReplayScene))[0];
