@@ -66,7 +66,7 @@ namespace Mutanimalz.ActiveObjects
                         }
 
                         // Move to the left if negative speed
-                        if (_speed < 0.0f && actor.Body.PreviousPosition.X > actor.Body.BoundingBox.Max.X)
+                        if (_speed < 0.0f && actor.Body.PreviousPosition.X > boundingBox2.Max.X)
                         {
                             actor.Body.Position.X = boundingBox2.Max.X - actor.Body.BoundingBox.Min.X;
                         }

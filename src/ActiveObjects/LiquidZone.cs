@@ -58,7 +58,7 @@ namespace Mutanimalz.ActiveObjects
                             if (!string.IsNullOrEmpty(ActivationSound))
                                 Game.SoundManager.GetCue(ActivationSound).Play();
 
-                            if (ParticleEmitter != null)
+                            if (ParticleEmitter.ParticleEffect != null)
                             {
                                 // The emitter position is relative to the zone, so the splash
                                 // appears at the actor's X.

@@ -121,8 +121,6 @@ namespace Mutanimalz.ActiveObjects
             {
                 _currentPowerUp = null;
             }
-
-            base.Update(gameTime);
         }
 
         public override void ParseParameters(string parameters)

@@ -190,8 +190,8 @@ namespace Mutanimalz.ActiveObjects
 			// Swing tick
 			_swingTimer -= dt * 0.01f;
 
-			if (_swingTimer > MathHelper.TwoPi)
-				_swingTimer -= MathHelper.TwoPi;
+			if (_swingTimer < 0)
+				_swingTimer += MathHelper.TwoPi;
 
 			base.Update(gameTime);
 		}

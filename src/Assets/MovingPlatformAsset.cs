@@ -23,7 +23,7 @@ namespace Mutanimalz.Assets
             var platform = (MovingPlatform)base.Load(content);
 
             // The array is cloned so platforms loaded from the same asset do not share one array.
-            platform.KeyPoints = (KeyPoint[])this.KeyPoints.Clone();
+            platform.KeyPoints = (KeyPoint[])(this.KeyPoints ?? new KeyPoint[0]).Clone();
             platform.Mode = Mode;
             // Open/close behaviour is turned on only if some key point is of type Open or Close.
             platform.UseOpenClose = platform.KeyPoints.Any(k => k.Type == KeyPointType.Open || k.Type == KeyPointType.Close);

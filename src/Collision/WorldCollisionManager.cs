@@ -123,7 +123,7 @@ namespace Mutanimalz.Collision
                     }
 
                 }
-                else if (boundingBox.Contains(body.PreviousPosition))
+                else if (boundingBox.Contains(body.PreviousPosition + bottomMiddle))
                 {
                     if (actor.PreviousMovement == Movement.Ground && actor.Body.Velocity.Y >= 0)
                     {

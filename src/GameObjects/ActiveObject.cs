@@ -35,6 +35,11 @@ namespace Mutanimalz.GameObjects
 
 		private bool _anyActorsOverlapping;
 		private bool _hasJumped;
+		/// <summary>
+		/// Set while this object forwards to its targets, so a chain of tags that loops back here
+		/// ends instead of forwarding again.
+		/// </summary>
+		private bool _isForwarding;
 		#endregion
 
 		#region Properties
@@ -63,13 +68,15 @@ namespace Mutanimalz.GameObjects
 
 		public virtual void Activate(Actor actor)
 		{
-			// Activation is forwarded to every ActiveObject whose Tag equals TargetTag; a chain of
-			// tags that loops back would recurse without end.
-			if (!string.IsNullOrEmpty(TargetTag))
+			// Activation is forwarded to every ActiveObject whose Tag equals TargetTag, once around a
+			// chain of tags that loops back.
+			if (!string.IsNullOrEmpty(TargetTag) && !_isForwarding)
 			{
+				_isForwarding = true;
 				IEnumerable<ActiveObject> activeObjects = World.Actors.OfType<ActiveObject>();
 				foreach(ActiveObject activeObject in activeObjects.Where(a => a.Tag == TargetTag))
 					activeObject.Activate(actor);
+				_isForwarding = false;
 			}
 
 			IsActivated = true;
@@ -78,8 +85,9 @@ namespace Mutanimalz.GameObjects
 
 		public virtual void Deactivate(Actor actor)
 		{
-			if (!string.IsNullOrEmpty(TargetTag))
+			if (!string.IsNullOrEmpty(TargetTag) && !_isForwarding)
 			{
+				_isForwarding = true;
 				IEnumerable<ActiveObject> activeObjects = World.Actors.OfType<ActiveObject>();
 				foreach (ActiveObject activeObject in activeObjects.Where(a => a.Tag == TargetTag))
 				{
@@ -87,6 +95,7 @@ namespace Mutanimalz.GameObjects
 					if (activeObject.TriggerMode != TriggerMode.AutoDeactivate)
 						activeObject.Deactivate(actor);
 				}
+				_isForwarding = false;
 			}
 
 			IsActivated = false;

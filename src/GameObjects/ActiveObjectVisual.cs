@@ -74,9 +74,7 @@ namespace Mutanimalz.GameObjects
                 }
                 else if (Texture != null)
                 {
-                    // Origin is added a second time here, because origin already includes it from
-                    // above.
-                    spriteBatch.Draw(Texture, position, null, Color.White, rotation, origin + Origin, 1.0f, SpriteEffects, 0.0f);
+                    spriteBatch.Draw(Texture, position, null, Color.White, rotation, origin, 1.0f, SpriteEffects, 0.0f);
                 }
             }
 

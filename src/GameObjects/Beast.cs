@@ -28,8 +28,8 @@ namespace Mutanimalz.GameObjects
         private Projectiles.Shockwave _shockwaveTemplate;
         private Inventories.Dizzy _dizzyTemplate;
         /// <summary>
-        /// Set when a punch or stomp starts. The stomp clears it when it spawns its shockwave, so
-        /// one stomp gives one shockwave.
+        /// Set when a punch, stomp or discharge starts, and cleared when it strikes, so one punch
+        /// hits once, one stomp gives one shockwave and one discharge blasts once.
         /// </summary>
         private bool _animationFlag;
         private Bismuth.Framework.Mathematics.BoundingBox2D _punchBox;
@@ -104,6 +104,7 @@ namespace Mutanimalz.GameObjects
             this.HitAnimation.Texture = colorTexture;
             this.JumpAttackAnimation.Texture = colorTexture;
             this.ChargeAnimation.Texture = colorTexture;
+            this.DischargeAnimation.Texture = colorTexture;
         }
         public override void LoadContent()
         {
@@ -206,9 +207,10 @@ namespace Mutanimalz.GameObjects
                 this.IgnoreAnimationChange = true;
                 ApplyDrag();
 
-                // Hit detection runs on every update while frame 1 is showing.
-                if (this.CurrentAnimation.FrameIndex > 0 && this.CurrentAnimation.FrameIndex < 2)
+                // Hit detection runs on the first update that shows frame 1.
+                if (this.CurrentAnimation.FrameIndex > 0 && this.CurrentAnimation.FrameIndex < 2 && _animationFlag)
                 {
+                    _animationFlag = false;
                     PunchAttack();
                 }
             }
@@ -242,13 +244,17 @@ namespace Mutanimalz.GameObjects
             }
             else
             {
-                // RageAttack runs on every update until the discharge animation ends.
+                // RageAttack runs on the first update of the discharge.
                 if (_isDischarging)
                 {
                     IsAttacking = true;
                     ChangeAnimation(DischargeAnimation);
                     IgnoreAnimationChange = true;
-                    RageAttack();
+                    if (_animationFlag)
+                    {
+                        _animationFlag = false;
+                        RageAttack();
+                    }
                     if (DischargeAnimation.State == AnimationState.Finished || DischargeAnimation.State == AnimationState.Idle)
                     {
                         _isDischarging = false;
@@ -370,6 +376,7 @@ namespace Mutanimalz.GameObjects
             if (!this.IsAttacking && InventoryContains<Inventories.FireCharged>())
             {
                 _isDischarging = true;
+                _animationFlag = true;
                 Inventory.Remove(_fireChargeInventory);
                 Glow = 0;
                 // A small upward hop starts the discharge.

@@ -91,10 +91,10 @@ namespace Mutanimalz.GameObjects
             if (Rectangle.Width > 0 && Rectangle.Height > 0)
             {
                 Rectangle r = Rectangle;
-                // The rectangle is offset by Position only, not by the draw offset, unlike the
-                // animation and texture below.
-                r.X += (int)Position.X;
-                r.Y += (int)Position.Y;
+                // The rectangle is offset by Position and the draw offset, like the animation and
+                // texture below.
+                r.X += (int)(Position.X + position.X);
+                r.Y += (int)(Position.Y + position.Y);
                 spriteBatch.Draw(TextureHelper.WhitePixel, r, c);
             }
 

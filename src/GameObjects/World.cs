@@ -236,6 +236,7 @@ namespace Mutanimalz.GameObjects
             }
             else
             {
+                _addList.Remove(actor);
                 _removeList.Add(actor);
             }
         }
@@ -243,7 +244,8 @@ namespace Mutanimalz.GameObjects
         public void Update(GameTime gameTime)
         {
             // Removals are applied before additions, so an actor that was removed and re-added in
-            // the same frame ends up present.
+            // the same frame ends up present; one added and then removed had its add dropped by
+            // Remove.
             foreach (Actor a in _removeList)
                 Remove(a);
 

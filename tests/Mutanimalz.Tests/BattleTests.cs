@@ -67,6 +67,54 @@ namespace Mutanimalz.Tests
             }
         }
 
+        /// <summary>
+        /// The updates for which the target stays stunned once it is hit.
+        /// </summary>
+        private static int StunnedUpdates(BattleRunner battle, Mutanimal target)
+        {
+            battle.RunUntil(() => target.IsStunned, 30);
+            int updates = 0;
+            for (; updates < 120 && target.IsStunned; updates++)
+            {
+                battle.Frames(1);
+            }
+
+            return updates;
+        }
+
+        [Fact]
+        public void ABeastsPunchAndDischargeEachStrikeOnce()
+        {
+            using (BattleRunner battle = new BattleRunner("Classic", "Jungle"))
+            {
+                Player attacker = battle.Join(0);
+                Mutanimal target = battle.Join(1).CurrentMutanimal;
+                attacker.MorphTo(1);
+                battle.Frames(40);
+                Mutanimal beast = attacker.CurrentMutanimal;
+                beast.Position = new Vector2(300, 320);
+                beast.Direction = Direction.Right;
+                target.Position = new Vector2(308, 320);
+                battle.Frames(2);
+
+                // One hit stuns for 200 ms, 12 updates, however long the punch's frame shows.
+                battle.Runner.Press(battle.Seats[0].ActionA);
+                Assert.Equal(12, StunnedUpdates(battle, target));
+                Assert.Equal(160, target.HealthPoints);
+
+                // Down held stores a charge; A lets it go in one blast as it is pressed, so one of
+                // its 12 updates passes with the release.
+                battle.Seats[0].Down.UpdateNetworkState(true);
+                battle.RunUntil(() => beast.InventoryContains<Inventories.FireCharged>(), 120);
+                battle.Seats[0].Down.UpdateNetworkState(false);
+                target.Position = new Vector2(beast.Position.X + 20, 320);
+                battle.Frames(2);
+                battle.Runner.Press(battle.Seats[0].ActionA);
+                Assert.Equal(11, StunnedUpdates(battle, target));
+                Assert.Equal(110, target.HealthPoints);
+            }
+        }
+
         [Fact]
         public void MorphingOnAPadTurnsIntoItsCreatureAndAgainLevelsUp()
         {

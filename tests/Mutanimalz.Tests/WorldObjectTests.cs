@@ -120,6 +120,13 @@ namespace Mutanimalz.Tests
                 Assert.True(Run(b, 2, () => m.Body.Velocity.Y < -200f));
                 b.Seats[0].Up.UpdateNetworkState(false);
 
+                // One without a splash effect takes a body falling in fast all the same.
+                world.Actors.OfType<LiquidZone>().Single(l => l.Position.X == 160).ParticleEmitter.ParticleEffect = null;
+                m = Place(p, 200, 280);
+                m.Body.Velocity.Y = 400;
+                Run(b, 0.2f);
+                Assert.True(m.Position.Y > 296f);
+
                 // SlideZone: the mud pushes a standing body to the right.
                 m = Place(p, 100, 288);
                 Run(b, 0.4f);
@@ -298,6 +305,16 @@ namespace Mutanimalz.Tests
                 Assert.False(q.IsKilled);
                 Assert.True(Run(b, 1.5f, () => q.IsKilled));
                 Assert.False(p.IsKilled);
+
+                // Objects whose tags target each other pass an activation round once.
+                ActiveObject one = new ActiveObject(b.Game) { Tag = "One", TargetTag = "Two", Visuals = new ActiveObjectVisual[0] };
+                ActiveObject two = new ActiveObject(b.Game) { Tag = "Two", TargetTag = "One", Visuals = new ActiveObjectVisual[0] };
+                world.Add(one);
+                world.Add(two);
+                one.Activate(null);
+                Assert.True(one.IsActivated && two.IsActivated);
+                two.Deactivate(null);
+                Assert.False(one.IsActivated || two.IsActivated);
             }
         }
     }
