@@ -22,7 +22,7 @@ namespace Mutanimalz.GameObjects
         private float _punchCooldown;
         private float _stompCooldown;
         private bool _isButtAttacking;
-        private bool _buttAttackSoundEffect;
+        private bool _buttAttackSoundPlayed;
         private bool _isStompAttacking;
         private bool _isPunchAttacking;
         private Projectiles.Shockwave _shockwaveTemplate;
@@ -34,7 +34,7 @@ namespace Mutanimalz.GameObjects
         private bool _animationFlag;
         private Bismuth.Framework.Mathematics.BoundingBox2D _punchBox;
         private Vector2 _punchBoxPosition;
-        private Projectiles.ExplosionMark _buttExplotionMark;
+        private Projectiles.ExplosionMark _buttExplosionMark;
         /// <summary>
         /// Set inside CollisionY and consumed in the next Update, which adds the crack mark to the
         /// World.
@@ -128,10 +128,10 @@ namespace Mutanimalz.GameObjects
             _dizzyTemplate = new Inventories.Dizzy(Game);
             _dizzyTemplate.LoadContent();
 
-            _buttExplotionMark = new Projectiles.ExplosionMark(Game);
-            _buttExplotionMark.Texture = Game.Content.Load<Texture2D>("Textures/Mutanimalz/ButtCracks");
-            _buttExplotionMark.SetOriginCenter();
-            _buttExplotionMark.Time = 3000;
+            _buttExplosionMark = new Projectiles.ExplosionMark(Game);
+            _buttExplosionMark.Texture = Game.Content.Load<Texture2D>("Textures/Mutanimalz/ButtCracks");
+            _buttExplosionMark.SetOriginCenter();
+            _buttExplosionMark.Time = 3000;
 
             GlowTexture = Game.Content.Load<Texture2D>("Textures/Mutanimalz/BeastGlow");
         }
@@ -297,7 +297,7 @@ namespace Mutanimalz.GameObjects
                     Body.Drag.X = base.BaseInfo.GroundDamping;
                     // The same FireCharged instance is reused each time. Once it is in the
                     // inventory, the condition above blocks further charging.
-                    if ((_fireCharge > Info.ChargeSpeed))
+                    if (_fireCharge > Info.ChargeSpeed)
                     {
                         _fireChargeInventory.Duration = Info.ChargeDuration;
                         _fireChargeInventory.SpeedBoost = Info.ChargeSpeedBoost;
@@ -320,10 +320,10 @@ namespace Mutanimalz.GameObjects
                 if (_isButtAttacking)
                 {
                     IsAttacking = _isButtAttacking;
-                    if (!_buttAttackSoundEffect)
+                    if (!_buttAttackSoundPlayed)
                     {
                         Game.SoundManager.GetCue("Beast_ButtAttack").Play();
-                        _buttAttackSoundEffect = true;
+                        _buttAttackSoundPlayed = true;
                     }
                     ApplyDrag();
                     // Extra downward force is added on every update, so the dive falls faster than
@@ -337,15 +337,15 @@ namespace Mutanimalz.GameObjects
                     if (this.Movement == Movement.Ground)
                     {
                         IsAttacking = _isButtAttacking = false;
-                        _buttAttackSoundEffect = false;
+                        _buttAttackSoundPlayed = false;
                     }
                 }
                 if (_needToSpawnButtCracks)
                 {
                     _needToSpawnButtCracks = false;
-                    Actor explotion = _buttExplotionMark.Clone();
-                    explotion.Position = Position;
-                    World.Add(explotion);
+                    Actor explosionMark = _buttExplosionMark.Clone();
+                    explosionMark.Position = Position;
+                    World.Add(explosionMark);
                 }
             }
             base.Update(gameTime);
@@ -454,10 +454,10 @@ namespace Mutanimalz.GameObjects
                         int random = Randomizer.GetInt(0, 100);
                         if (random < Info.StunChance)
                         {
-                            bool inv = other.InventoryContains<Inventories.Dizzy>();
+                            bool hasDizzy = other.InventoryContains<Inventories.Dizzy>();
                             // A target already holding a Dizzy does not get a second one. Each hit
                             // adds its own clone, so the template's settings are never shared.
-                            if (!inv)
+                            if (!hasDizzy)
                             {
                                 var dizzy = (Inventories.Dizzy)_dizzyTemplate.Clone();
                                 dizzy.JumpFactor = Info.DizzyJumpFactor;
@@ -481,11 +481,11 @@ namespace Mutanimalz.GameObjects
                     {
                         Bismuth.Framework.Mathematics.BoundingBox2D boundingBox = Body.BoundingBox + Body.Position;
                         Bismuth.Framework.Mathematics.BoundingBox2D otherBoundingBox = other.Body.BoundingBox + other.Body.Position;
-                        float y = this.Body.BoundingBox.Max.Y + this.Body.PreviousPosition.Y;
-                        float y2 = other.Body.BoundingBox.Min.Y + other.Body.PreviousPosition.Y;
-                        // y < y2 compares previous positions and counts only targets whose top was
-                        // below the Beast's feet, so side contact does not count.
-                        if (boundingBox.Intersects(otherBoundingBox) && y < y2)
+                        float feetY = this.Body.BoundingBox.Max.Y + this.Body.PreviousPosition.Y;
+                        float otherTopY = other.Body.BoundingBox.Min.Y + other.Body.PreviousPosition.Y;
+                        // feetY < otherTopY compares previous positions and counts only targets whose top
+                        // was below the Beast's feet, so side contact does not count.
+                        if (boundingBox.Intersects(otherBoundingBox) && feetY < otherTopY)
                         {
                             other.TakeDamage(Damage.Beast_ButtAttack, this);
                             if (other is Mutanimal)
@@ -542,8 +542,8 @@ namespace Mutanimalz.GameObjects
 
             if (Game.IsDebug)
             {
-                Vector2 _punchAttackPosition = new Vector2(_punchBoxPosition.X * (int)Direction, _punchBoxPosition.Y);
-                Game.PrimitiveBatch.DrawRectangle(_punchBox + _punchAttackPosition + Body.Position, Color.Transparent, Color.Red * 0.5f);
+                Vector2 punchAttackPosition = new Vector2(_punchBoxPosition.X * (int)Direction, _punchBoxPosition.Y);
+                Game.PrimitiveBatch.DrawRectangle(_punchBox + punchAttackPosition + Body.Position, Color.Transparent, Color.Red * 0.5f);
             }
         }
     }
