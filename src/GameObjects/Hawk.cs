@@ -168,7 +168,7 @@ namespace Mutanimalz.GameObjects
             }
 
             // Eggs and hawklings owned by a dead hawk are killed along with it.
-            DestroyAllEegsAndHawklings();
+            DestroyAllEggsAndHawklings();
         }
 
         public override void MorphBegin()
@@ -176,7 +176,7 @@ namespace Mutanimalz.GameObjects
             // Its brood is cleared only when the player morphs into another mutanimal.
             if (this != Player.MorphToMutanimal)
             {
-                DestroyAllEegsAndHawklings();
+                DestroyAllEggsAndHawklings();
             }
 
             base.MorphBegin();
@@ -185,7 +185,7 @@ namespace Mutanimalz.GameObjects
         /// <summary>
         /// Actors with a null owner or another owner are left alone.
         /// </summary>
-        public void DestroyAllEegsAndHawklings()
+        public void DestroyAllEggsAndHawklings()
         {   
             if (World != null)
             {
@@ -390,10 +390,10 @@ namespace Mutanimalz.GameObjects
             {
                 if (IsEnemy(actor))
                 {
-                    BoundingBox2D b1 = Body.BoundingBox + Body.Position;
-                    BoundingBox2D b2 = actor.Body.BoundingBox + actor.Body.Position;
+                    BoundingBox2D boundingBox = Body.BoundingBox + Body.Position;
+                    BoundingBox2D otherBoundingBox = actor.Body.BoundingBox + actor.Body.Position;
 
-                    if (b1.Intersects(b2))
+                    if (boundingBox.Intersects(otherBoundingBox))
                     {
                         actor.TakeDamage(Damage.Hawk_SwoopAttack, this);
                         if (actor is Mutanimal)
