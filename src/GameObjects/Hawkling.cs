@@ -128,7 +128,7 @@ namespace Mutanimalz.GameObjects
                 _attackCooldown -= et;
             }
 
-            var fallTarget = Vector2.Zero;
+            var flyTarget = Vector2.Zero;
             
             // Flying ignores gravity unless line of sight fails further down.
             Body.IgnoreGravity = true;
@@ -151,7 +151,7 @@ namespace Mutanimalz.GameObjects
 
             if (_attackTarget != null)
             {
-                fallTarget = _attackTarget.Body.Position - new Vector2(0, 8);
+                flyTarget = _attackTarget.Body.Position - new Vector2(0, 8);
                 CheckAttack();
             }
             else
@@ -167,12 +167,12 @@ namespace Mutanimalz.GameObjects
                     _targetCooldown = 400;
                 }
 
-                fallTarget = _target + Mom.Position - new Vector2(0, 8);
+                flyTarget = _target + Mom.Position - new Vector2(0, 8);
             }
 
-            if (World.IsLineOfSight(Body.Position - new Vector2(0, 4), fallTarget))
+            if (World.IsLineOfSight(Body.Position - new Vector2(0, 4), flyTarget))
             {
-                FlyAgainstTarget(fallTarget);
+                FlyTowardTarget(flyTarget);
             }
             else
             {
@@ -187,7 +187,7 @@ namespace Mutanimalz.GameObjects
             base.Update(gameTime);
         }
 
-        private void FlyAgainstTarget(Vector2 target)
+        private void FlyTowardTarget(Vector2 target)
         {
             Direction = Position.X > target.X ? Direction.Left : Direction.Right;
 
@@ -261,10 +261,10 @@ namespace Mutanimalz.GameObjects
 
         private void CheckAttack()
         {
-            var br1 = Body.BoundingBox + Body.Position;
-            var br2 = _attackTarget.Body.BoundingBox + _attackTarget.Body.Position;
+            var boundingBox = Body.BoundingBox + Body.Position;
+            var targetBoundingBox = _attackTarget.Body.BoundingBox + _attackTarget.Body.Position;
 
-            if (br1.Intersects(br2))
+            if (boundingBox.Intersects(targetBoundingBox))
             {
                 // Damage is credited to the Hawk, so scoring goes to its owner.
                 _attackTarget.TakeDamage(Damage.Hawk_HawklingAttack, Mom);
