@@ -365,15 +365,13 @@ namespace Mutanimalz.GameObjects
 		{
 			Game.SoundManager.GetCue("Spiky_Shoots").Play();
 
-			int index = _spikeIndex;
-
 			// Spread the spikes between the minimum and maximum angle
 			float minRotation = MathHelper.PiOver2 + 0.1f;
 			float maxRotation = MathHelper.Pi - 1f;
 			// Spreads spikes evenly from min to max angle; spike 0 is at min and spike
 			// SpikeCount-1 at max. A SpikeCount of 1 divides by zero, which in float arithmetic
 			// gives NaN or infinity.
-			float rotation = minRotation + index * (maxRotation - minRotation) / (Info.SpikeCount - 1);
+			float rotation = minRotation + _spikeIndex * (maxRotation - minRotation) / (Info.SpikeCount - 1);
 			if (Direction == Mutanimalz.GameObjects.Direction.Right)
 				rotation = MathHelper.Pi - rotation;
 
@@ -415,8 +413,7 @@ namespace Mutanimalz.GameObjects
 
 						if (actor is Mutanimal)
 						{
-							Mutanimal m = (Mutanimal)actor;
-							m.Stun(Damage.Spikey_DefenceStun);
+							((Mutanimal)actor).Stun(Damage.Spikey_DefenceStun);
 
 							_defenceCounter--;
 							if (_defenceCounter <= 0)
