@@ -182,9 +182,9 @@ namespace Mutanimalz.GameObjects
 
                 if (actor is ActiveObject)
                 {
-                    ActiveObject obj = (ActiveObject)actor;
+                    ActiveObject activeObject = (ActiveObject)actor;
 
-                    ActiveObjectVisual[] visuals = obj.Visuals;
+                    ActiveObjectVisual[] visuals = activeObject.Visuals;
                     for (int i = 0; i < visuals.Length; i++)
                     {
                         if(visuals[i].CollisionMask != null)
@@ -219,9 +219,9 @@ namespace Mutanimalz.GameObjects
 
                 if (actor is ActiveObject)
                 {
-                    ActiveObject obj = (ActiveObject)actor;
+                    ActiveObject activeObject = (ActiveObject)actor;
 
-                    ActiveObjectVisual[] visuals = obj.Visuals;
+                    ActiveObjectVisual[] visuals = activeObject.Visuals;
                     for (int i = 0; i < visuals.Length; i++)
                     {
                         if (visuals[i].CollisionMask != null)
@@ -315,7 +315,7 @@ namespace Mutanimalz.GameObjects
                 {
                     // The layer offset is truncated to whole pixels so that sprites stay aligned
                     // with tiles. For example, (12.7, -3.4) becomes (12, -3).
-                    Vector2 position = new Vector2((float)(int)layer.Position.X, (float)(int)layer.Position.Y);
+                    Vector2 position = new Vector2((int)layer.Position.X, (int)layer.Position.Y);
 
                     _mainDraw.Clear();
                     _postDraw.Clear();
