@@ -121,19 +121,19 @@ namespace Mutanimalz.GameObjects
 
             foreach (Doodad doodad in _doodads)
             {
-                Vector2 gPos = pos;
+                Vector2 doodadPosition = pos;
                 // A doodad scrolled past the midpoint is drawn one size earlier, so it comes back
                 // in from the other side of the wrapped layer.
                 if (doodad.Position.X + Position.X > mid.X)
                 {
-                    gPos.X -= Size.X;
+                    doodadPosition.X -= Size.X;
                 }
                 if (doodad.Position.Y + Position.Y > mid.Y)
                 {
-                    gPos.Y -= Size.Y;
+                    doodadPosition.Y -= Size.Y;
                 }
 
-                doodad.Draw(gameTime, spriteBatch, gPos, Color);
+                doodad.Draw(gameTime, spriteBatch, doodadPosition, Color);
             }
 
             foreach (IParticleEffect effect in _particleEffects)
