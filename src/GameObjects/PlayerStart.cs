@@ -85,9 +85,9 @@ namespace Mutanimalz.GameObjects
 		public int DetermineSpawnType(int notAllowed)
 		{
 			int lastType = 0;
-			int a = 0;
+			int attempt = 0;
 
-			while (a < 25)
+			while (attempt < 25)
 			{
 				lastType = Randomizer.GetInt(1, 4);
 
@@ -243,28 +243,28 @@ namespace Mutanimalz.GameObjects
 			if (ColoredTexture != null)
 			{
 				position += Body.Position;
-				Vector2 position2 = new Vector2((int)position.X, (int)position.Y);
+				Vector2 pixelPosition = new Vector2((int)position.X, (int)position.Y);
 
 				// Draw pad
-				Color c = this.Color;
-				Game.SpriteBatch.Draw(ColoredTexture, position2, null, c, Body.Rotation, Origin, 1.0f, SpriteEffects.None, 0.0f);
+				Color color = this.Color;
+				Game.SpriteBatch.Draw(ColoredTexture, pixelPosition, null, color, Body.Rotation, Origin, 1.0f, SpriteEffects.None, 0.0f);
 
 				if (_colorOff)
 				{
-					Game.SpriteBatch.Draw(WhiteTexture, position2, null, Color.White * 0.8f, Body.Rotation, Origin, 1.0f, SpriteEffects.None, 0.0f);;
+					Game.SpriteBatch.Draw(WhiteTexture, pixelPosition, null, Color.White * 0.8f, Body.Rotation, Origin, 1.0f, SpriteEffects.None, 0.0f);
 				}
 
 				// Draw hologram
 				if (_morphType > 0)
 				{
 					if (_colorOff)
-						c = Color.White;
+						color = Color.White;
 
 					// Hologram floats 34 units above the pad and bobs 2 units up and down.
 					float up = (float)Math.Sin(_timer) * 2.0f - 34;
-					c = ColorHelper.AddBrightness(c, 0.3f);
-					c = ColorHelper.SetBrightness(c, 0.6f) * 0.8f;
-					Holograms.Draw(gameTime, Game.SpriteBatch, position + new Vector2(0, (int)up), c, 0, 1.0f, SpriteEffects.None, 0.0f);
+					color = ColorHelper.AddBrightness(color, 0.3f);
+					color = ColorHelper.SetBrightness(color, 0.6f) * 0.8f;
+					Holograms.Draw(gameTime, Game.SpriteBatch, position + new Vector2(0, (int)up), color, 0, 1.0f, SpriteEffects.None, 0.0f);
 				}
 			}
 
