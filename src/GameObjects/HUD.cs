@@ -20,7 +20,7 @@ namespace Mutanimalz.GameObjects
 
         private Texture2D _background;
         private Texture2D _overlay;
-        private Texture2D _pleaceJoin;
+        private Texture2D _pleaseJoin;
         private Animation _whiteNoise;
         private Animation _spawnCountDownCloning;
         private Animation _spawnCountDownReady;
@@ -57,7 +57,7 @@ namespace Mutanimalz.GameObjects
         {
             _background = Game.Content.Load<Texture2D>("Textures/HUD/HUD");
             _overlay = Game.Content.Load<Texture2D>("Textures/HUD/HUDCover");
-            _pleaceJoin = Game.Content.Load<Texture2D>("Textures/HUD/HUDJoin");
+            _pleaseJoin = Game.Content.Load<Texture2D>("Textures/HUD/HUDJoin");
 
             
 
@@ -147,7 +147,7 @@ namespace Mutanimalz.GameObjects
 
             if (!Player.IsPlaying)
             {
-                Game.SpriteBatch.Draw(_pleaceJoin, Position, Color.White);
+                Game.SpriteBatch.Draw(_pleaseJoin, Position, Color.White);
                 return;
             }
 

@@ -57,13 +57,13 @@ namespace Mutanimalz.GameObjects
 
             string text = Score.ToString();
             float width = _font.MeasureString(text).X;
-            Color shadowColor = Color.White;
+            Color textColor = Color.White;
             Vector2 shift;
             // Centres the score inside the texture width, less 7 pixels. For example, a width of
             // 80 and text 10 wide gives (80 - 7 - 10) / 2 = 31.5.
             shift.X = (_texture.Width - 7 - width) * 0.5f;
             shift.Y = 19f;
-            Game.SpriteBatch.DrawString(_font, text, Position + shift, shadowColor);
+            Game.SpriteBatch.DrawString(_font, text, Position + shift, textColor);
         }
     }
 }
