@@ -12,7 +12,7 @@ namespace Mutanimalz.GameObjects
         /// <summary>
         /// Direction of the selection pulse, +1 or -1.
         /// </summary>
-        private float _a = 1;
+        private float _pulseDirection = 1;
 
         #endregion
 
@@ -43,7 +43,7 @@ namespace Mutanimalz.GameObjects
         
         #endregion
 
-        float _f;
+        float _pulse;
 
         #region Methods
 
@@ -51,17 +51,17 @@ namespace Mutanimalz.GameObjects
         {
             float elapsedTime = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
-            // _f swings between about 0 and 1, taking 500 ms each way.
-            _f += _a * elapsedTime * 0.002f;
+            // _pulse swings between about 0 and 1, taking 500 ms each way.
+            _pulse += _pulseDirection * elapsedTime * 0.002f;
 
-            if (_f > 1)
+            if (_pulse > 1)
             {
-                _a = -1;
+                _pulseDirection = -1;
             }
 
-            if (_f < 0)
+            if (_pulse < 0)
             {
-                _a = 1;
+                _pulseDirection = 1;
             }
 
             // On reaching Floor the entry jumps again with JumpStrength while bounces are left,
@@ -109,27 +109,27 @@ namespace Mutanimalz.GameObjects
 
                 if (IsSelected)
                 {
-                    // The selected colour pulses between (200, 0, 200) and (255, 255, 255) as _f
+                    // The selected colour pulses between (200, 0, 200) and (255, 255, 255) as _pulse
                     // moves from 0 to 1.
-                    color = new Color((int)(200 + 55 * _f), (int)(255 * _f), (int)(200 + 55 * _f));
+                    color = new Color((int)(200 + 55 * _pulse), (int)(255 * _pulse), (int)(200 + 55 * _pulse));
                 }
 
                 // Outline offset in pixels; selected entries get a thicker outline.
-                float f = 1;
+                float outline = 1;
 
                 if (IsSelected)
-                    f = 2;
+                    outline = 2;
 
                 // Eight offset copies form an outline behind the white text drawn last.
-                Game.SpriteBatch.DrawString(Game.StoneFontWhite, text, textPosition + new Vector2(-f), color * Opacity);
-                Game.SpriteBatch.DrawString(Game.StoneFontWhite, text, textPosition + new Vector2(f, -f), color * Opacity);
-                Game.SpriteBatch.DrawString(Game.StoneFontWhite, text, textPosition + new Vector2(-f, f), color * Opacity);
-                Game.SpriteBatch.DrawString(Game.StoneFontWhite, text, textPosition + new Vector2(f), color * Opacity);
+                Game.SpriteBatch.DrawString(Game.StoneFontWhite, text, textPosition + new Vector2(-outline), color * Opacity);
+                Game.SpriteBatch.DrawString(Game.StoneFontWhite, text, textPosition + new Vector2(outline, -outline), color * Opacity);
+                Game.SpriteBatch.DrawString(Game.StoneFontWhite, text, textPosition + new Vector2(-outline, outline), color * Opacity);
+                Game.SpriteBatch.DrawString(Game.StoneFontWhite, text, textPosition + new Vector2(outline), color * Opacity);
 
-                Game.SpriteBatch.DrawString(Game.StoneFontWhite, text, textPosition + new Vector2(-f, 0), color * Opacity);
-                Game.SpriteBatch.DrawString(Game.StoneFontWhite, text, textPosition + new Vector2(0, -f), color * Opacity);
-                Game.SpriteBatch.DrawString(Game.StoneFontWhite, text, textPosition + new Vector2(f, 0), color * Opacity);
-                Game.SpriteBatch.DrawString(Game.StoneFontWhite, text, textPosition + new Vector2(0, f), color * Opacity);
+                Game.SpriteBatch.DrawString(Game.StoneFontWhite, text, textPosition + new Vector2(-outline, 0), color * Opacity);
+                Game.SpriteBatch.DrawString(Game.StoneFontWhite, text, textPosition + new Vector2(0, -outline), color * Opacity);
+                Game.SpriteBatch.DrawString(Game.StoneFontWhite, text, textPosition + new Vector2(outline, 0), color * Opacity);
+                Game.SpriteBatch.DrawString(Game.StoneFontWhite, text, textPosition + new Vector2(0, outline), color * Opacity);
 
                 Game.SpriteBatch.DrawString(Game.StoneFont, text, textPosition, Color.White * Opacity);
             }
