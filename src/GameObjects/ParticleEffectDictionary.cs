@@ -160,16 +160,16 @@ namespace Mutanimalz.GameObjects
             // Size 24 must match the number of color slots that ColorScheme.Replace accepts, since
             // a hawk's color index selects the entry.
             Hawk_FeatherParticleEffect = new IParticleEffect[24];
-            var cs = new ColorScheme(Game.Content.Load<Texture2D>("Textures/Mutanimalz/ColorScheme"));
+            var colorScheme = new ColorScheme(Game.Content.Load<Texture2D>("Textures/Mutanimalz/ColorScheme"));
             for (int i = 0; i < 24; i++)
             {
                 // Each feather effect is loaded with true and then gets its own recolored texture,
                 // one per color index.
-                var p = Game.XmlContent.Load<BasicParticleEffect>("ParticleEffects/Feather", "Feather", true);
-                p.Animation.Texture = cs.Replace(p.Animation.Texture, i);
-                p.Pool = Game.ParticlePool;
-                _all.Add(p);
-                Hawk_FeatherParticleEffect[i] = p;
+                var feather = Game.XmlContent.Load<BasicParticleEffect>("ParticleEffects/Feather", "Feather", true);
+                feather.Animation.Texture = colorScheme.Replace(feather.Animation.Texture, i);
+                feather.Pool = Game.ParticlePool;
+                _all.Add(feather);
+                Hawk_FeatherParticleEffect[i] = feather;
             }
 
             MeteorExplosion = Game.XmlContent.Load<IParticleEffect>("ParticleEffects/MeteorExplosion", "MeteorExplosion");

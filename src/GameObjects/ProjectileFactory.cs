@@ -43,11 +43,11 @@ namespace Mutanimalz.GameObjects
             // A meteor takes its trail emitter and hit box from this factory's own settings.
             if (_template is Meteor)
             {
-                var m = (Meteor)_template;
-                m.Emitter.ParticleEffect = this.ParticleEmitter.ParticleEffect;
-                m.Emitter.SpawnRate = this.ParticleEmitter.SpawnRate;
-                m.Emitter.IsActive = true;
-                m.Body.BoundingBox = this.Body.BoundingBox;
+                var meteor = (Meteor)_template;
+                meteor.Emitter.ParticleEffect = this.ParticleEmitter.ParticleEffect;
+                meteor.Emitter.SpawnRate = this.ParticleEmitter.SpawnRate;
+                meteor.Emitter.IsActive = true;
+                meteor.Body.BoundingBox = this.Body.BoundingBox;
             }
         }
         #endregion
@@ -67,12 +67,12 @@ namespace Mutanimalz.GameObjects
                     // does not drift with frame length.
                     _timer -= Interval;
 
-                    Projectile p = _template.Clone() as Projectile;
+                    Projectile projectile = _template.Clone() as Projectile;
                     RandomVector2 randomPosition = new RandomVector2(TriggerZone.Min, TriggerZone.Max);
-                    p.Position = randomPosition.GetValue() + Position;
-                    p.Body.Velocity = InitialVelocity.GetValue();
+                    projectile.Position = randomPosition.GetValue() + Position;
+                    projectile.Body.Velocity = InitialVelocity.GetValue();
 
-                    World.Add(p);
+                    World.Add(projectile);
                 }
             }
         }
