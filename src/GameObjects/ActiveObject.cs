@@ -121,7 +121,7 @@ namespace Mutanimalz.GameObjects
 					if (ActorType == null || ActorType.IsInstanceOfType(actor))
 					{
 						BoundingBox2D zone = TriggerZone + Body.Position;
-						BoundingBox2D bb = actor.Body.BoundingBox + actor.Body.Position;;
+						BoundingBox2D bb = actor.Body.BoundingBox + actor.Body.Position;
 
 						// Zone type
 						if (ContainmentType == TriggerContainmentType.Contains && zone.Contains(actor.Body.Position) ||

@@ -84,11 +84,11 @@ namespace Mutanimalz.GameObjects
         {
             // This assumes the thrower is a Beast; any other owner gives a null here and fails at
             // the IsEnemy call.
-            Beast beastMody = Owner as Beast;
+            Beast thrower = Owner as Beast;
 
             foreach (Actor other in World.Actors)
             {
-                if (beastMody.IsEnemy(other))
+                if (thrower.IsEnemy(other))
                 {
                     BoundingBox2D myBox = Body.BoundingBox + Body.Position;
                     BoundingBox2D otherBox = other.Body.BoundingBox + other.Body.Position;
@@ -97,7 +97,7 @@ namespace Mutanimalz.GameObjects
                     {
                         // A hit deals 20 damage plus a 600 stun, and knocks the target with five
                         // times the block's velocity.
-                        other.TakeDamage(20, beastMody);
+                        other.TakeDamage(20, thrower);
 
                         if (other is Mutanimal)
                         {
