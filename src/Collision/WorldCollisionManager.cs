@@ -219,19 +219,19 @@ namespace Mutanimalz.Collision
             // The actor box uses its new position but the platform box its previous one, since the
             // platform's own motion is handled by Push.
             BoundingBox2D actorBoundingBox = actor.Body.BoundingBox + actor.Body.Position;
-            BoundingBox2D worldBoundingBox = movingPlatform.Body.BoundingBox + movingPlatform.Body.PreviousPosition;
-            if (actorBoundingBox.Intersects(worldBoundingBox))
+            BoundingBox2D platformBoundingBox = movingPlatform.Body.BoundingBox + movingPlatform.Body.PreviousPosition;
+            if (actorBoundingBox.Intersects(platformBoundingBox))
             {
                 if (HandleCollisionX(actor, movingPlatform))
                 {
                     // With no X motion the actor is left where it is even though it overlaps.
                     if (actor.Body.Position.X > actor.Body.PreviousPosition.X)
                     {
-                        actor.Body.Position.X = worldBoundingBox.Min.X - actor.Body.BoundingBox.Max.X;
+                        actor.Body.Position.X = platformBoundingBox.Min.X - actor.Body.BoundingBox.Max.X;
                     }
                     else if (actor.Body.Position.X < actor.Body.PreviousPosition.X)
                     {
-                        actor.Body.Position.X = worldBoundingBox.Max.X - actor.Body.BoundingBox.Min.X;
+                        actor.Body.Position.X = platformBoundingBox.Max.X - actor.Body.BoundingBox.Min.X;
                     }
                     return true;
                 }
@@ -242,18 +242,18 @@ namespace Mutanimalz.Collision
         private bool BlockY(Actor actor, MovingPlatform movingPlatform)
         {
             BoundingBox2D actorBoundingBox = actor.Body.BoundingBox + actor.Body.Position;
-            BoundingBox2D worldBoundingBox = movingPlatform.Body.BoundingBox + movingPlatform.Body.PreviousPosition;
-            if (actorBoundingBox.Intersects(worldBoundingBox))
+            BoundingBox2D platformBoundingBox = movingPlatform.Body.BoundingBox + movingPlatform.Body.PreviousPosition;
+            if (actorBoundingBox.Intersects(platformBoundingBox))
             {
                 if (HandleCollisionY(actor, movingPlatform))
                 {
                     if (actor.Body.Position.Y > actor.Body.PreviousPosition.Y)
                     {
-                        actor.Body.Position.Y = worldBoundingBox.Min.Y - actor.Body.BoundingBox.Max.Y;
+                        actor.Body.Position.Y = platformBoundingBox.Min.Y - actor.Body.BoundingBox.Max.Y;
                     }
                     else if (actor.Body.Position.Y < actor.Body.PreviousPosition.Y)
                     {
-                        actor.Body.Position.Y = worldBoundingBox.Max.Y - actor.Body.BoundingBox.Min.Y;
+                        actor.Body.Position.Y = platformBoundingBox.Max.Y - actor.Body.BoundingBox.Min.Y;
                     }
                     return true;
                 }
@@ -268,9 +268,9 @@ namespace Mutanimalz.Collision
         private void Push(Actor actor, MovingPlatform movingPlatform)
         {
             BoundingBox2D actorBoundingBox = actor.Body.BoundingBox + actor.Body.Position;
-            BoundingBox2D worldBoundingBox = movingPlatform.Body.BoundingBox + movingPlatform.Body.Position;
-            BoundingBox2D worldPreviousBoundingBox = movingPlatform.Body.BoundingBox + movingPlatform.Body.PreviousPosition;
-            if (actorBoundingBox.Intersects(worldBoundingBox) && !actorBoundingBox.Intersects(worldPreviousBoundingBox))
+            BoundingBox2D platformBoundingBox = movingPlatform.Body.BoundingBox + movingPlatform.Body.Position;
+            BoundingBox2D platformPreviousBoundingBox = movingPlatform.Body.BoundingBox + movingPlatform.Body.PreviousPosition;
+            if (actorBoundingBox.Intersects(platformBoundingBox) && !actorBoundingBox.Intersects(platformPreviousBoundingBox))
             {
                 float y = movingPlatform.Body.Position.Y;
 
@@ -288,18 +288,18 @@ namespace Mutanimalz.Collision
         private bool PushX(Actor actor, MovingPlatform movingPlatform)
         {
             BoundingBox2D actorBoundingBox = actor.Body.BoundingBox + actor.Body.Position;
-            BoundingBox2D worldBoundingBox = movingPlatform.Body.BoundingBox + movingPlatform.Body.Position;
-            if (actorBoundingBox.Intersects(worldBoundingBox))
+            BoundingBox2D platformBoundingBox = movingPlatform.Body.BoundingBox + movingPlatform.Body.Position;
+            if (actorBoundingBox.Intersects(platformBoundingBox))
             {
                 // Direction comes from the platform's motion, not the actor's: the actor goes to
                 // the side the platform moves toward.
                 if (movingPlatform.Body.Position.X < movingPlatform.Body.PreviousPosition.X)
                 {
-                    actor.Body.Position.X = worldBoundingBox.Min.X - actor.Body.BoundingBox.Max.X;
+                    actor.Body.Position.X = platformBoundingBox.Min.X - actor.Body.BoundingBox.Max.X;
                 }
                 else if (movingPlatform.Body.Position.X > movingPlatform.Body.PreviousPosition.X)
                 {
-                    actor.Body.Position.X = worldBoundingBox.Max.X - actor.Body.BoundingBox.Min.X;
+                    actor.Body.Position.X = platformBoundingBox.Max.X - actor.Body.BoundingBox.Min.X;
                 }
                 return true;
             }
@@ -309,16 +309,16 @@ namespace Mutanimalz.Collision
         private bool PushY(Actor actor, MovingPlatform movingPlatform)
         {
             BoundingBox2D actorBoundingBox = actor.Body.BoundingBox + actor.Body.Position;
-            BoundingBox2D worldBoundingBox = movingPlatform.Body.BoundingBox + movingPlatform.Body.Position;
-            if (actorBoundingBox.Intersects(worldBoundingBox))
+            BoundingBox2D platformBoundingBox = movingPlatform.Body.BoundingBox + movingPlatform.Body.Position;
+            if (actorBoundingBox.Intersects(platformBoundingBox))
             {
                 if (movingPlatform.Body.Position.Y < movingPlatform.Body.PreviousPosition.Y)
                 {
-                    actor.Body.Position.Y = worldBoundingBox.Min.Y - actor.Body.BoundingBox.Max.Y;
+                    actor.Body.Position.Y = platformBoundingBox.Min.Y - actor.Body.BoundingBox.Max.Y;
                 }
                 else if (movingPlatform.Body.Position.Y > movingPlatform.Body.PreviousPosition.Y)
                 {
-                    actor.Body.Position.Y = worldBoundingBox.Max.Y - actor.Body.BoundingBox.Min.Y;
+                    actor.Body.Position.Y = platformBoundingBox.Max.Y - actor.Body.BoundingBox.Min.Y;
                 }
                 return true;
             }
