@@ -87,25 +87,25 @@ namespace Mutanimalz.GameObjects
         {
             // The tint is multiplied per channel by the own Color and then scaled by Opacity.
             // Opacity defaults to 0, so a doodad stays invisible until Opacity is set.
-            Color c = new Color(color.ToVector4() * Color.ToVector4()) * Opacity;
+            Color tint = new Color(color.ToVector4() * Color.ToVector4()) * Opacity;
             if (Rectangle.Width > 0 && Rectangle.Height > 0)
             {
-                Rectangle r = Rectangle;
+                Rectangle rectangle = Rectangle;
                 // The rectangle is offset by Position and the draw offset, like the animation and
                 // texture below.
-                r.X += (int)(Position.X + position.X);
-                r.Y += (int)(Position.Y + position.Y);
-                spriteBatch.Draw(TextureHelper.WhitePixel, r, c);
+                rectangle.X += (int)(Position.X + position.X);
+                rectangle.Y += (int)(Position.Y + position.Y);
+                spriteBatch.Draw(TextureHelper.WhitePixel, rectangle, tint);
             }
 
             // An animation takes priority over the texture; only one of them is drawn.
             if (Animation != null)
             {
-                Animation.Draw(gameTime, spriteBatch, Position + position, c, Rotation, 1.0f, SpriteEffects, 0f);
+                Animation.Draw(gameTime, spriteBatch, Position + position, tint, Rotation, 1.0f, SpriteEffects, 0f);
             }
             else if (Texture != null)
             {
-                spriteBatch.Draw(Texture, Position + position, null, c, Rotation, Origin, 1f, SpriteEffects, 0f);
+                spriteBatch.Draw(Texture, Position + position, null, tint, Rotation, Origin, 1f, SpriteEffects, 0f);
             }
 
             if (ParticleEmitter.ParticleEffect != null)
