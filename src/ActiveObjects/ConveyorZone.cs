@@ -12,7 +12,7 @@ namespace Mutanimalz.ActiveObjects
     /// </summary>
     public class ConveyorZone : GameObjects.ActiveObject
     {
-        private float _gameTime;
+        private float _elapsedTime;
 
         private float _speed = 1.0f;
 
@@ -25,7 +25,7 @@ namespace Mutanimalz.ActiveObjects
         {
             // Holds the frame time in milliseconds rather than the total time. Overlapping uses
             // it, so it must be set before overlaps run.
-            _gameTime = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+            _elapsedTime = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
             base.Update(gameTime);
         }
@@ -37,7 +37,7 @@ namespace Mutanimalz.ActiveObjects
                 if (actor.Movement == GameObjects.Movement.Ground)
                 {
                     // For example, a _speed of 2 with a 16 ms frame gives 0.032 units of movement.
-                    actor.Body.Position.X += _speed * _gameTime * 0.001f;
+                    actor.Body.Position.X += _speed * _elapsedTime * 0.001f;
                     UpdateMovingPlatformCollisions(actor);
 
                 }
@@ -51,24 +51,24 @@ namespace Mutanimalz.ActiveObjects
                 if (actor != movingPlatform && movingPlatform.IsBlocking == true)
                 {
 
-                    BoundingBox2D boundingBox1 = actor.Body.BoundingBox + actor.Body.Position;
-                    BoundingBox2D boundingBox2 = movingPlatform.Body.BoundingBox + movingPlatform.Body.Position;
+                    BoundingBox2D actorBox = actor.Body.BoundingBox + actor.Body.Position;
+                    BoundingBox2D platformBox = movingPlatform.Body.BoundingBox + movingPlatform.Body.Position;
 
-                    // If actor is above veritcal platform
-                    if (boundingBox2.Max.Y >= boundingBox1.Max.Y && boundingBox1.Intersects(boundingBox2) == true)
+                    // If actor is above vertical platform
+                    if (platformBox.Max.Y >= actorBox.Max.Y && actorBox.Intersects(platformBox) == true)
                     {
 
                         // Move to the right if positive speed
-                        if (_speed > 0.0f && actor.Body.PreviousPosition.X < boundingBox2.Min.X)
+                        if (_speed > 0.0f && actor.Body.PreviousPosition.X < platformBox.Min.X)
                         {
                             // Pushes the actor back against the platform's left edge.
-                            actor.Body.Position.X = boundingBox2.Min.X - actor.Body.BoundingBox.Max.X;
+                            actor.Body.Position.X = platformBox.Min.X - actor.Body.BoundingBox.Max.X;
                         }
 
                         // Move to the left if negative speed
-                        if (_speed < 0.0f && actor.Body.PreviousPosition.X > boundingBox2.Max.X)
+                        if (_speed < 0.0f && actor.Body.PreviousPosition.X > platformBox.Max.X)
                         {
-                            actor.Body.Position.X = boundingBox2.Max.X - actor.Body.BoundingBox.Min.X;
+                            actor.Body.Position.X = platformBox.Max.X - actor.Body.BoundingBox.Min.X;
                         }
                     }
                 }
