@@ -23,7 +23,7 @@ namespace Mutanimalz.ActiveObjects
         /// to Position plus this.
         /// </summary>
         Vector2 _origin = new Vector2(12, 8);
-        Vector2 _gumMuzzleOrigin;
+        Vector2 _gunMuzzleOrigin;
         Vector2 _gunPointerOrigin;
         /// <summary>
         /// Start-up delay in milliseconds before the first shot.
@@ -49,7 +49,7 @@ namespace Mutanimalz.ActiveObjects
             Texture = Game.Content.Load<Texture2D>("Textures/ActiveObjects/Gun");
             _gunMuzzle = Game.Content.Load<Texture2D>("Textures/ActiveObjects/GunMuzzle");
             _gunPointer = Game.Content.Load<Texture2D>("Textures/ActiveObjects/GunPointer");
-            _gumMuzzleOrigin = new Vector2(_gunMuzzle.Width, _gunMuzzle.Height) * 0.5f;
+            _gunMuzzleOrigin = new Vector2(_gunMuzzle.Width, _gunMuzzle.Height) * 0.5f;
             _gunPointerOrigin = new Vector2(_gunPointer.Width, _gunPointer.Height) * 0.5f;
             _lazerTemplate = new Lazer(Game);
             _lazerTemplate.LoadContent();
@@ -191,13 +191,13 @@ namespace Mutanimalz.ActiveObjects
         public override void Draw(GameTime gameTime, Vector2 position)
         {
             // Rounding to whole pixels keeps the sprites from shimmering at fractional positions.
-            Vector2 o = Vector2Helper.Round(position + Position);
+            Vector2 drawPosition = Vector2Helper.Round(position + Position);
 
-            Game.SpriteBatch.Draw(Texture, o, Color.White);
+            Game.SpriteBatch.Draw(Texture, drawPosition, Color.White);
             // Muzzle and pointer sit 6 and 9 pixels out along the aim direction, drawn centered on
             // their own textures.
-            Game.SpriteBatch.Draw(_gunMuzzle, o + _origin + Vector2Helper.Round(_direction * 6), null, Color.White, 0, _gumMuzzleOrigin, 1, SpriteEffects.None, 0);
-            Game.SpriteBatch.Draw(_gunPointer, o + _origin + Vector2Helper.Round(_direction * 9), null, Color.White, 0, _gunPointerOrigin, 1, SpriteEffects.None, 0);
+            Game.SpriteBatch.Draw(_gunMuzzle, drawPosition + _origin + Vector2Helper.Round(_direction * 6), null, Color.White, 0, _gunMuzzleOrigin, 1, SpriteEffects.None, 0);
+            Game.SpriteBatch.Draw(_gunPointer, drawPosition + _origin + Vector2Helper.Round(_direction * 9), null, Color.White, 0, _gunPointerOrigin, 1, SpriteEffects.None, 0);
         }
     }
 }
