@@ -31,14 +31,14 @@ namespace Mutanimalz.ActiveObjects
             {
                 if (actor != this && actor.SimulatePhysics)
                 {
-                    BoundingBox2D a = Body.BoundingBox + Body.Position;
-                    BoundingBox2D b = actor.Body.BoundingBox + actor.Body.Position;
+                    BoundingBox2D zoneBox = Body.BoundingBox + Body.Position;
+                    BoundingBox2D actorBox = actor.Body.BoundingBox + actor.Body.Position;
                     // The box at the previous position tells entering, leaving and staying inside
                     // apart.
-                    BoundingBox2D c = actor.Body.BoundingBox + actor.Body.PreviousPosition;
+                    BoundingBox2D previousActorBox = actor.Body.BoundingBox + actor.Body.PreviousPosition;
 
                     //Diving in the lake
-                    if (a.Intersects(b))
+                    if (zoneBox.Intersects(actorBox))
                     {
                         // Buoyancy is applied only while the actor is not already rising faster
                         // than 100.
@@ -51,7 +51,7 @@ namespace Mutanimalz.ActiveObjects
 
                         // Splash only on the frame of entry, and only when falling faster than
                         // 150.
-                        if (!a.Intersects(c) && actor.Body.Velocity.Y > 150)
+                        if (!zoneBox.Intersects(previousActorBox) && actor.Body.Velocity.Y > 150)
                         {
                             actor.Body.Velocity.Y *= 0.5f;
 
@@ -68,13 +68,13 @@ namespace Mutanimalz.ActiveObjects
                         }
                     }
                     //Jumping from the lake
-                    else if (a.Intersects(c))
+                    else if (zoneBox.Intersects(previousActorBox))
                     {
-                        Mutanimal m = actor as Mutanimal;
+                        Mutanimal mutanimal = actor as Mutanimal;
 
-                        if (m != null && m.Player.Input.Up.IsPressed)
+                        if (mutanimal != null && mutanimal.Player.Input.Up.IsPressed)
                         {
-                            m.Body.Velocity.Y = -240;
+                            mutanimal.Body.Velocity.Y = -240;
 
                             if (!string.IsNullOrEmpty(DeactivationSound))
                                 Game.SoundManager.GetCue(DeactivationSound).Play();

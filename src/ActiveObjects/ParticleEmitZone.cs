@@ -41,11 +41,11 @@ namespace Mutanimalz.ActiveObjects
         {
             if (IsActivated && actor.SimulatePhysics)
             {
-                BoundingBox2D previousPosition = TriggerZone + Position;
+                BoundingBox2D triggerBox = TriggerZone + Position;
 
                 // It fires only on entry: the actor's previous position was outside the zone and
                 // its current position is inside it.
-                if (!previousPosition.Contains(actor.Body.PreviousPosition))
+                if (!triggerBox.Contains(actor.Body.PreviousPosition))
                 {
                     if ((TriggerZone + Position).Contains(actor.Body.Position) &&
                         actor is Mutanimal &&
