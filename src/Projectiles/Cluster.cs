@@ -135,8 +135,8 @@ namespace Mutanimalz.Projectiles
 			position += Body.Position;
 
 			// Snapping to whole pixels keeps the sprite from blurring between pixels.
-			Vector2 position2 = new Vector2((int)position.X, (int)position.Y);
-			_animation.Draw(gameTime, Game.SpriteBatch, position2, Color, 0, 1.0f, SpriteEffects.None, 0);
+			Vector2 pixelPosition = new Vector2((int)position.X, (int)position.Y);
+			_animation.Draw(gameTime, Game.SpriteBatch, pixelPosition, Color, 0, 1.0f, SpriteEffects.None, 0);
 		}
 
 		private void CheckCollision()
@@ -147,9 +147,9 @@ namespace Mutanimalz.Projectiles
 				// enemies.
 				if (actor is Mutanimal && (Owner == null || OwnerAsMutanimal.IsEnemy(actor)))
 				{
-					BoundingBox2D boundingBox = Body.BoundingBox + this.Body.Position;
-					BoundingBox2D boundingBox2 = actor.Body.BoundingBox + actor.Body.Position;
-					if (boundingBox.Intersects(boundingBox2))
+					BoundingBox2D thisBox = Body.BoundingBox + this.Body.Position;
+					BoundingBox2D actorBox = actor.Body.BoundingBox + actor.Body.Position;
+					if (thisBox.Intersects(actorBox))
 					{
 						actor.TakeDamage(Damage.Hawk_EggCluster, this);
 

@@ -110,10 +110,10 @@ namespace Mutanimalz.Projectiles
                 // OwnerAsMutanimal must be set before the first update.
                 if (OwnerAsMutanimal.IsEnemy(actor))
                 {
-                    Bismuth.Framework.Mathematics.BoundingBox2D a = Body.BoundingBox + Body.Position;
-                    Bismuth.Framework.Mathematics.BoundingBox2D b = actor.Body.BoundingBox + actor.Body.Position;
+                    Bismuth.Framework.Mathematics.BoundingBox2D thisBox = Body.BoundingBox + Body.Position;
+                    Bismuth.Framework.Mathematics.BoundingBox2D actorBox = actor.Body.BoundingBox + actor.Body.Position;
 
-                    if (a.Intersects(b))
+                    if (thisBox.Intersects(actorBox))
                     {
                         actor.TakeDamage(Damage.Hawk_Egg, this);
 
