@@ -19,7 +19,7 @@ namespace Mutanimalz.Projectiles
         public ParticleEmitter Emitter { get; private set; }
 
         private Cluster _clusterTemplate;
-        private ExplosionMark _buttExplotionMark;
+        private ExplosionMark _buttExplosionMark;
 
         public Meteor(MutanimalzGame game)
             : base(game)
@@ -36,10 +36,10 @@ namespace Mutanimalz.Projectiles
             Texture = Game.Content.Load<Texture2D>("Textures/ActiveObjects/Meteor");
             Origin = new Vector2(Texture.Width, Texture.Height) * 0.5f;
 
-            _buttExplotionMark = new ExplosionMark(Game);
-            _buttExplotionMark.Texture = Game.Content.Load<Texture2D>("Textures/Mutanimalz/ButtCracks");
-            _buttExplotionMark.SetOriginCenter();
-            _buttExplotionMark.Time = 5000;
+            _buttExplosionMark = new ExplosionMark(Game);
+            _buttExplosionMark.Texture = Game.Content.Load<Texture2D>("Textures/Mutanimalz/ButtCracks");
+            _buttExplosionMark.SetOriginCenter();
+            _buttExplosionMark.Time = 5000;
 
             // The cluster template is loaded once here; each explosion clones it rather than
             // loading content again.
@@ -79,7 +79,7 @@ namespace Mutanimalz.Projectiles
                     BoundingBox = this.Body.BoundingBox
                 },
                 _clusterTemplate = this._clusterTemplate,
-                _buttExplotionMark = this._buttExplotionMark
+                _buttExplosionMark = this._buttExplosionMark
             };
         }
 
@@ -114,10 +114,10 @@ namespace Mutanimalz.Projectiles
             {
                 if (actor is GameObjects.Mutanimal)
                 {
-                    var a = Body.BoundingBox + Body.Position;
-                    var b = actor.Body.BoundingBox + actor.Body.Position;
+                    var thisBox = Body.BoundingBox + Body.Position;
+                    var actorBox = actor.Body.BoundingBox + actor.Body.Position;
 
-                    if (a.Intersects(b))
+                    if (thisBox.Intersects(actorBox))
                     {
                         // Damage is applied before the stun.
                         actor.TakeDamage(Damage.Meteor, this);
@@ -152,20 +152,20 @@ namespace Mutanimalz.Projectiles
 
                 for (int i = 0; i < 10; i++)
                 {
-                    Cluster c = _clusterTemplate.Clone() as Cluster;
+                    Cluster cluster = _clusterTemplate.Clone() as Cluster;
                     // Fragments spread at most 2 units sideways and start 2 units below the impact
                     // point.
-                    c.Position = Position + new Vector2(Randomizer.GetFloat(-2, 2), 2);
+                    cluster.Position = Position + new Vector2(Randomizer.GetFloat(-2, 2), 2);
                     // The upward Y range of -250 to -200 throws fragments up, with up to 80 units
                     // of sideways speed either way.
-                    c.Body.Velocity = Randomizer.GetVector2(new Vector2(-80, -250), new Vector2(80, -200));
+                    cluster.Body.Velocity = Randomizer.GetVector2(new Vector2(-80, -250), new Vector2(80, -200));
 
-                    World.Add(c);
+                    World.Add(cluster);
                 }
 
-                var clip = _buttExplotionMark.Clone();
-                clip.Position = this.Position;
-                World.Add(clip);
+                var mark = _buttExplosionMark.Clone();
+                mark.Position = this.Position;
+                World.Add(mark);
             }
         }
     }
