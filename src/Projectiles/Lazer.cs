@@ -87,19 +87,15 @@ namespace Mutanimalz.Projectiles
                 {
                     if (Owner == null || OwnerAsMutanimal.IsEnemy(actor))
                     {
-                        var position0 = Body.Position;
-                        var bb0 = Body.BoundingBox;
+                        var thisBox = Body.BoundingBox;
                         // Bounding boxes are local, so both are moved to world space before the
                         // overlap test.
-                        bb0 += position0;
+                        thisBox += Body.Position;
                         
-                        var p1 = actor as Mutanimal;
-                        var position1 = p1.Body.Position;
+                        var actorBox = actor.Body.BoundingBox;
+                        actorBox += actor.Body.Position;
 
-                        var bb1 = ((Mutanimal) actor).Body.BoundingBox;
-                        bb1 += position1;
-
-                        if (bb0.Intersects(bb1))
+                        if (thisBox.Intersects(actorBox))
                         {
                             actor.TakeDamage(Damage.Hawk_EggCluster, this);
                             if (actor is Mutanimal)
