@@ -39,14 +39,14 @@ namespace Mutanimalz.Projectiles
 
         public new Actor Clone()
         {
-            var s = new ExplosionMark(Game);
-            s.Texture = Texture;
-            s.Origin = Origin;
-            s.Color = Color;
-            s.Time = Time;
+            var clone = new ExplosionMark(Game);
+            clone.Texture = Texture;
+            clone.Origin = Origin;
+            clone.Color = Color;
+            clone.Time = Time;
             if (Animation != null)
-                s.Animation = new Animation(Animation);
-            return s;
+                clone.Animation = new Animation(Animation);
+            return clone;
         }
         public override void Update(GameTime gameTime)
         {
@@ -62,17 +62,17 @@ namespace Mutanimalz.Projectiles
         {
             // Opacity is capped at 0.5 and only starts dropping once Time is below 2000 ms; for
             // example 1000 ms left gives 0.25.
-            float op = Time / 4000;
-            if (op > .5f)
-                op = .5f;
+            float opacity = Time / 4000;
+            if (opacity > .5f)
+                opacity = .5f;
             var drawPosition = new Vector2((int)Position.X, (int)Position.Y);
             if (Animation != null)
             {
-                TileMapHelper.Draw(gameTime, Game.SpriteBatch, World.MainLayer.TileMap, Animation, drawPosition, Color * op);
+                TileMapHelper.Draw(gameTime, Game.SpriteBatch, World.MainLayer.TileMap, Animation, drawPosition, Color * opacity);
             }
               
             else
-                TileMapHelper.Draw(gameTime, Game.SpriteBatch, World.MainLayer.TileMap, Texture, drawPosition, null, Origin, Color * op);
+                TileMapHelper.Draw(gameTime, Game.SpriteBatch, World.MainLayer.TileMap, Texture, drawPosition, null, Origin, Color * opacity);
 
         }
     }

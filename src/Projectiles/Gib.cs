@@ -103,7 +103,7 @@ namespace Mutanimalz.Projectiles
         }
 
         /// <summary>
-        /// Controlls the density of marks.
+        /// Controls the density of marks.
         /// </summary>
         private float _explosionMarkTimer;
         private ExplosionMark _explosionMarkTemplate;
