@@ -45,21 +45,21 @@ namespace Mutanimalz.Inventories
 
             if (Owner == null)
             {
-                foreach (var glob in World.Actors)
+                foreach (var actor in World.Actors)
                 {
-                    if (glob as Mutanimal != null)
+                    if (actor as Mutanimal != null)
                     {
-                        var mutanimal = glob as Mutanimal;
+                        var mutanimal = actor as Mutanimal;
                         if (!mutanimal.Player.IsMorphing && !mutanimal.Player.IsKilled && !mutanimal.IsStunned)
                         {
                             // Ump and mutanimals carrying NoBattelBall never pick up the ball;
                             // neither can morphing, killed or stunned ones.
                             if (!(mutanimal is Ump) && !mutanimal.InventoryContains<NoBattelBall>())
                             {
-                                var aabb = mutanimal.Body.BoundingBox + mutanimal.Body.Position;
-                                var aabb2 = Body.BoundingBox + Body.Position;
+                                var mutanimalBox = mutanimal.Body.BoundingBox + mutanimal.Body.Position;
+                                var ballBox = Body.BoundingBox + Body.Position;
 
-                                if (aabb.Intersects(aabb2))
+                                if (mutanimalBox.Intersects(ballBox))
                                 {
                                     // Loop keeps running, so with several overlapping candidates
                                     // the last in World.Actors ends up owning the ball.
