@@ -22,13 +22,13 @@ namespace Mutanimalz.Inventories
             base.Update(gameTime);
             float dt = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
-            var moo = Owner as GameObjects.Mutanimal;
+            var mutanimal = Owner as GameObjects.Mutanimal;
 
-            if (moo != null)
+            if (mutanimal != null)
             {
                 // This multiplies every frame, so any value other than 1 compounds unless BaseInfo
                 // is reset elsewhere each frame.
-                moo.BaseInfo.MovementSpeed *= SpeedBoost;
+                mutanimal.BaseInfo.MovementSpeed *= SpeedBoost;
             }
 
             // Glow pulses with a period of about 377 ms (pi * 120).
