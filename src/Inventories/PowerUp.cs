@@ -91,32 +91,32 @@ namespace Mutanimalz.Inventories
                     Mutanimal mutanimal = actor as Mutanimal;
                     if (mutanimal != null)
                     {
-                        var body = Body.BoundingBox + Body.Position;
-                        var mutanimalBody = mutanimal.Body.BoundingBox + mutanimal.Body.Position;
+                        var powerUpBox = Body.BoundingBox + Body.Position;
+                        var mutanimalBox = mutanimal.Body.BoundingBox + mutanimal.Body.Position;
 
                         // On touch the pickup leaves the world; if the mutanimal already has one
                         // of the same exact type, that one's Duration is reset to this one's and
                         // this instance is dropped.
-                        if (body.Intersects(mutanimalBody))
+                        if (powerUpBox.Intersects(mutanimalBox))
                         {
                             World.Remove(this);
                             PowerUpSpawner = null;
 
                             Game.SoundManager.GetCue("PowerUp").Play();
-                            PowerUp collide = null;
+                            PowerUp heldPowerUp = null;
 
                             for (int i = 0; i < mutanimal.Inventory.Count; i++)
                             {
                                 if (mutanimal.Inventory[i].GetType() == GetType())
                                 {
-                                    collide = (PowerUp)mutanimal.Inventory[i];
+                                    heldPowerUp = (PowerUp)mutanimal.Inventory[i];
                                     break;
                                 }
                             }
 
-                            if (collide != null)
+                            if (heldPowerUp != null)
                             {
-                                collide.Duration = Duration;
+                                heldPowerUp.Duration = Duration;
                             }
                             else
                             {
@@ -183,9 +183,9 @@ namespace Mutanimalz.Inventories
             position += Body.Position;
 
 			// Truncating to whole pixels avoids blurry sprite drawing.
-			Vector2 o = new Vector2((int)position.X, (int)position.Y);
-            Animation.Draw(gameTime, Game.SpriteBatch, o, Color * Opacity, 0, 1, SpriteEffects.None, 0);
-            Shine.Draw(gameTime, Game.SpriteBatch, o, Color * Opacity, 0, 1, SpriteEffects.None, 0);
+			Vector2 drawPosition = new Vector2((int)position.X, (int)position.Y);
+            Animation.Draw(gameTime, Game.SpriteBatch, drawPosition, Color * Opacity, 0, 1, SpriteEffects.None, 0);
+            Shine.Draw(gameTime, Game.SpriteBatch, drawPosition, Color * Opacity, 0, 1, SpriteEffects.None, 0);
         }
     }
 }
