@@ -11,8 +11,8 @@ namespace Mutanimalz.Inventories.PowerUps
     /// </summary>
     public class SuperShieldPowerUp : PowerUp
     {
-        private float _f;
-        private float _a;
+        private float _pulse;
+        private float _pulseDirection;
 
         public SuperShieldPowerUp(MutanimalzGame game) : base(game)
         {
@@ -20,7 +20,7 @@ namespace Mutanimalz.Inventories.PowerUps
             Duration = 10 * 1000;
             DrawBehind = true;
 
-            _a = 1;
+            _pulseDirection = 1;
         }
 
         public override void LoadContent()
@@ -39,11 +39,11 @@ namespace Mutanimalz.Inventories.PowerUps
         public override void Update(GameTime gameTime)
         {
             float dt = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
-            // _f goes up and down between about 0 and 1, taking 500 ms for each half cycle.
-            _f += _a * dt * .002f;
+            // _pulse goes up and down between about 0 and 1, taking 500 ms for each half cycle.
+            _pulse += _pulseDirection * dt * .002f;
 
-            if (_f > 1) _a = -1;
-            if (_f < 0) _a = 1;
+            if (_pulse > 1) _pulseDirection = -1;
+            if (_pulse < 0) _pulseDirection = 1;
 
             base.Update(gameTime);
         }
@@ -62,7 +62,7 @@ namespace Mutanimalz.Inventories.PowerUps
         {
             // While the shield is held, the glow outlines the owner. Otherwise it outlines the
             // power-up's own sprite.
-            Actor actor = Owner ?? (Actor)this;
+            Actor actor = Owner ?? this;
 
             Animation animation = actor.CurrentAnimation;
             if (animation != null)
@@ -72,26 +72,26 @@ namespace Mutanimalz.Inventories.PowerUps
                 // be restored afterwards, because the animation belongs to the owner.
                 animation.Texture = actor.GlowTexture;
 
-                Vector2 vector = new Vector2((int)actor.Position.X, (int)actor.Position.Y);
+                Vector2 drawPosition = new Vector2((int)actor.Position.X, (int)actor.Position.Y);
 
-                int width = (int)(_f + 1.5f);
+                int width = (int)(_pulse + 1.5f);
 
-                // Goes from yellow (250,250,0) at _f=0 to white at _f=1, fading to 30% opacity as
-                // it changes.
-                Color color = new Color(((int)(250 + 5 * _f)), ((int)(250 + 5 * _f)), (int)(255 * _f)) * (1 - _f * .7f);
+                // Goes from yellow (250,250,0) at _pulse=0 to white at _pulse=1, fading to 30%
+                // opacity as it changes.
+                Color color = new Color(((int)(250 + 5 * _pulse)), ((int)(250 + 5 * _pulse)), (int)(255 * _pulse)) * (1 - _pulse * .7f);
 
                 SpriteEffects spriteEffects = SpriteEffects.None;
                 if (actor.Direction == Direction.Left)
                     spriteEffects = SpriteEffects.FlipHorizontally;
 
-                animation.Draw(gameTime, Game.SpriteBatch, vector + new Vector2(width), color, 0, 1, spriteEffects, 0);
-                animation.Draw(gameTime, Game.SpriteBatch, vector + new Vector2(-width), color, 0, 1, spriteEffects, 0);
-                animation.Draw(gameTime, Game.SpriteBatch, vector + new Vector2(width, -width), color, 0, 1, spriteEffects, 0);
-                animation.Draw(gameTime, Game.SpriteBatch, vector + new Vector2(-width, width), color, 0, 1, spriteEffects, 0);
-                animation.Draw(gameTime, Game.SpriteBatch, vector + new Vector2(width, 0), color, 0, 1, spriteEffects, 0);
-                animation.Draw(gameTime, Game.SpriteBatch, vector + new Vector2(0, width), color, 0, 1, spriteEffects, 0);
-                animation.Draw(gameTime, Game.SpriteBatch, vector + new Vector2(-width, 0), color, 0, 1, spriteEffects, 0);
-                animation.Draw(gameTime, Game.SpriteBatch, vector + new Vector2(0, -width), color, 0, 1, spriteEffects, 0);
+                animation.Draw(gameTime, Game.SpriteBatch, drawPosition + new Vector2(width), color, 0, 1, spriteEffects, 0);
+                animation.Draw(gameTime, Game.SpriteBatch, drawPosition + new Vector2(-width), color, 0, 1, spriteEffects, 0);
+                animation.Draw(gameTime, Game.SpriteBatch, drawPosition + new Vector2(width, -width), color, 0, 1, spriteEffects, 0);
+                animation.Draw(gameTime, Game.SpriteBatch, drawPosition + new Vector2(-width, width), color, 0, 1, spriteEffects, 0);
+                animation.Draw(gameTime, Game.SpriteBatch, drawPosition + new Vector2(width, 0), color, 0, 1, spriteEffects, 0);
+                animation.Draw(gameTime, Game.SpriteBatch, drawPosition + new Vector2(0, width), color, 0, 1, spriteEffects, 0);
+                animation.Draw(gameTime, Game.SpriteBatch, drawPosition + new Vector2(-width, 0), color, 0, 1, spriteEffects, 0);
+                animation.Draw(gameTime, Game.SpriteBatch, drawPosition + new Vector2(0, -width), color, 0, 1, spriteEffects, 0);
 
                 animation.Texture = texture;
             }
