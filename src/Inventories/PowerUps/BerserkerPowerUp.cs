@@ -45,8 +45,6 @@ namespace Mutanimalz.Inventories.PowerUps
             // _time moves 5 radians per second and drives the orbit radius.
             _time += dt * .005f;
 
-            Mutanimal mutanimal = OwnerAsMutanimal;
-
             // The orbit turns 18 radians per second, wrapped to the range -pi to pi.
             _angle += .018f * dt;
             _angle = MathHelper.WrapAngle(_angle);
@@ -95,25 +93,25 @@ namespace Mutanimalz.Inventories.PowerUps
             }
         }
 
-        private void DrawTrail(Vector2 p, float a, float ad, Color color, int from)
+        private void DrawTrail(Vector2 p, float angle, float angleStep, Color color, int from)
         {
             for(int i = from; i < 28; i++)
             {
-                a -= ad;
+                angle -= angleStep;
                 color *= .95f;
                 // Dot sizes go from frame 7 down to 1 along the trail. A higher start index skips
                 // the bigger dots and gives a shorter, smaller layer.
-                Game.SpriteBatch.Draw(_dots, p + GetAngleVector(a, _distance), GetDot(7 - i / 4), color);
+                Game.SpriteBatch.Draw(_dots, p + GetAngleVector(angle, _distance), GetDot(7 - i / 4), color);
             }
         }
 
-        private void DrawTrail2(Vector2 p, float a, float ad, Color color, int from)
+        private void DrawTrail2(Vector2 p, float angle, float angleStep, Color color, int from)
         {
             for (int i = from; i < 28; i++)
             {
-                a -= ad;
+                angle -= angleStep;
                 color *= .95f;
-                Game.SpriteBatch.Draw(_dots, p + GetAngleVector(a, _distance * .5f), GetDot(7 - i / 4), color);
+                Game.SpriteBatch.Draw(_dots, p + GetAngleVector(angle, _distance * .5f), GetDot(7 - i / 4), color);
             }
         }
 
