@@ -64,7 +64,7 @@ namespace Mutanimalz.Inventories.PowerUps
 
         public override void Update(GameTime gameTime)
         {
-            var et = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+            var elapsedTime = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
             if (Owner != null)
             {
@@ -91,7 +91,7 @@ namespace Mutanimalz.Inventories.PowerUps
             {
                 if (_healTimer > 0)
                 {
-                    _healTimer -= et;
+                    _healTimer -= elapsedTime;
                 }
 
                 // The timer starts at 0, so the first 5 points are granted on the first update
