@@ -94,7 +94,7 @@ namespace Mutanimalz.Assets
         /// </summary>
         public override object Load(XmlContentManager content)
 		{
-			MutanimalzGame game = ((Dictionary<string, object>)content.LoadParameters)["Game"] as MutanimalzGame;
+			MutanimalzGame game = content.LoadParameters["Game"] as MutanimalzGame;
 
 			ActiveObject instance = null;
 			if (string.IsNullOrEmpty(Class))
