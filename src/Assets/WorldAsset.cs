@@ -88,14 +88,14 @@ namespace Mutanimalz.Assets
                 }
                 if (actor is ActiveObject)
                 {
-                    IParticleEffect ptclEffect = ((ActiveObject)actor).ParticleEmitter.ParticleEffect;
-                    if (ptclEffect != null)
+                    IParticleEffect particleEffect = ((ActiveObject)actor).ParticleEmitter.ParticleEffect;
+                    if (particleEffect != null)
                     {
                         // Actors can share one particle effect instance, so each effect is
                         // registered only once, checked by reference.
-                        if (!world.ParticleEffects.Contains(ptclEffect))
+                        if (!world.ParticleEffects.Contains(particleEffect))
                         {
-                            world.ParticleEffects.Add(ptclEffect);
+                            world.ParticleEffects.Add(particleEffect);
                         }
                     }
                 }
