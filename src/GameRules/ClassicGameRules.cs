@@ -39,7 +39,7 @@ namespace Mutanimalz.GameRules
 
         int _deathPenalty = 50;
 
-        int _killBouns = 50;
+        int _killBonus = 50;
 
         public ClassicGameRules(MutanimalzGame game, GameRulesInfo info)
         {
@@ -165,7 +165,7 @@ namespace Mutanimalz.GameRules
 
 			if (mutanimalOther != null)
             {
-                mutanimalOther.Player.Score += _killBouns;
+                mutanimalOther.Player.Score += _killBonus;
 
                 // The target's score is not reduced on a kill by another player, so this only
                 // clamps it at zero.
@@ -174,7 +174,7 @@ namespace Mutanimalz.GameRules
                     mutanimalTarget.Player.Score = 0;
                 }
 
-				Scene.SpawnPoints(Scene.ParticleEffects.WinPointsParticleEffect, mutanimalOther, _killBouns);
+				Scene.SpawnPoints(Scene.ParticleEffects.WinPointsParticleEffect, mutanimalOther, _killBonus);
 			}
             else
             {

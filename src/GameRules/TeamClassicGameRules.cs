@@ -32,7 +32,7 @@ namespace Mutanimalz.GameRules
         /// <summary>
         /// Bonus added to the player and team scores for each kill.
         /// </summary>
-        private int _killBouns = 50;
+        private int _killBonus = 50;
 
         public TeamClassicGameRules( MutanimalzGame game, GameRulesInfo info )
         {
@@ -159,18 +159,18 @@ namespace Mutanimalz.GameRules
             // As for damage, a kill scores only while no winner is set.
             if (otherMutanimal != null && Scene.WinnerPlayerIndex == 0)
             {
-                otherMutanimal.Player.Score += _killBouns;
+                otherMutanimal.Player.Score += _killBonus;
                 if (otherMutanimal.Team == Team.A)
                 {
-                    Scene.TeamAPanel.Score += _killBouns;
+                    Scene.TeamAPanel.Score += _killBonus;
                 }
 
                 if (otherMutanimal.Team == Team.B)
                 {
-                    Scene.TeamBPanel.Score += _killBouns;
+                    Scene.TeamBPanel.Score += _killBonus;
                 }
 
-                Scene.SpawnPoints( Scene.ParticleEffects.WinPointsParticleEffect, otherMutanimal, _killBouns );
+                Scene.SpawnPoints( Scene.ParticleEffects.WinPointsParticleEffect, otherMutanimal, _killBonus );
             }
         }
 
