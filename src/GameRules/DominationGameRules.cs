@@ -23,7 +23,7 @@ namespace Mutanimalz.GameRules
     /// </summary>
     public class DominationGameRules : IGameRules
     {
-        private List<DominationMarker> _domintionMarkers;
+        private List<DominationMarker> _dominationMarkers;
         /// <summary>
         /// One millisecond accumulator per player, indexed by PlayerIndex - 1, so player indices
         /// must run 1 to 4.
@@ -51,7 +51,7 @@ namespace Mutanimalz.GameRules
         {
             // Markers are collected once here; markers added to the world later are never scored
             // or claimed.
-            _domintionMarkers = Scene.World.Actors
+            _dominationMarkers = Scene.World.Actors
                 .OfType<DominationMarker>()
                 .ToList();
         }
@@ -96,24 +96,24 @@ namespace Mutanimalz.GameRules
             {
                 Mutanimal mutanimal = (Mutanimal)target;
 
-                Mutanimal other2 = other as Mutanimal;
+                Mutanimal otherMutanimal = other as Mutanimal;
                 // Projectile hits are credited to the projectile's owner when that owner is a
                 // Mutanimal.
-                if (other2 == null && other is Projectile)
+                if (otherMutanimal == null && other is Projectile)
                 {
                     Projectile projectile = (Projectile)other;
-                    other2 = projectile.Owner as Mutanimal;
+                    otherMutanimal = projectile.Owner as Mutanimal;
                 }
 
-                if (other2 != null && Scene.WinnerPlayerIndex == 0) // Only if the round hasn't been won yet.
+                if (otherMutanimal != null && Scene.WinnerPlayerIndex == 0) // Only if the round hasn't been won yet.
                 {
                     int multiplier = 0;
 
-                    for (int i = 0; i < _domintionMarkers.Count; i++)
+                    for (int i = 0; i < _dominationMarkers.Count; i++)
                     {
-                        DominationMarker marker = _domintionMarkers[i];
+                        DominationMarker marker = _dominationMarkers[i];
 
-                        if (marker.Owner != null && ((Mutanimal)marker.Owner).Player == other2.Player)
+                        if (marker.Owner != null && ((Mutanimal)marker.Owner).Player == otherMutanimal.Player)
                         {
                             multiplier++;
                         }
@@ -123,8 +123,8 @@ namespace Mutanimalz.GameRules
                     // gives 7 * 2 = 14 points, and holding no markers gives 0.
                     int points = (int)amount * multiplier;
 
-                    other2.Player.Score += points;
-                    Scene.SpawnPoints(Scene.ParticleEffects.WinPointsParticleEffect, other2, points);
+                    otherMutanimal.Player.Score += points;
+                    Scene.SpawnPoints(Scene.ParticleEffects.WinPointsParticleEffect, otherMutanimal, points);
                 }
 
                 // Health drops even after the round is won; only the points and particles are
@@ -138,19 +138,19 @@ namespace Mutanimalz.GameRules
 
                 if (mutanimal.HealthPoints <= 0)
                 {
-                    // other2 may be null here when the damage came from something that is not a
-                    // Mutanimal or an owned projectile.
-                    mutanimal.Killed(other2);
+                    // otherMutanimal may be null here when the damage came from something that is
+                    // not a Mutanimal or an owned projectile.
+                    mutanimal.Killed(otherMutanimal);
                 }
 
-                if (other2 != null)
+                if (otherMutanimal != null)
                 {
-                    Scene.Statistics.ScoreRecords.Add(new ScoreRecord(other2.Player, other2.Player.Score, System.DateTime.Now));
+                    Scene.Statistics.ScoreRecords.Add(new ScoreRecord(otherMutanimal.Player, otherMutanimal.Player.Score, System.DateTime.Now));
                 }
 
-                if (other2 != null)
+                if (otherMutanimal != null)
                 {
-                    CheckWinner(other2.Player);
+                    CheckWinner(otherMutanimal.Player);
                 }
             }
         }
@@ -167,9 +167,9 @@ namespace Mutanimalz.GameRules
         {
             float elapsedTime = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
-            if (_domintionMarkers != null)
+            if (_dominationMarkers != null)
             {
-                foreach (DominationMarker marker in _domintionMarkers)
+                foreach (DominationMarker marker in _dominationMarkers)
                 {
                     // Trigger zone is stored relative to the marker, so it is shifted to world
                     // space before testing.

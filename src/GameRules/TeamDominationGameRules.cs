@@ -24,7 +24,7 @@ namespace Mutanimalz.GameRules
         public bool IsTeamPlay { get { return true; } }
         public GameRulesInfo Info { get; private set; }
 
-        private List<DominationMarker> _domintionMarkers;
+        private List<DominationMarker> _dominationMarkers;
 
         public TeamDominationGameRules(MutanimalzGame game, GameRulesInfo info)
         {
@@ -39,7 +39,7 @@ namespace Mutanimalz.GameRules
 
         public void Initialize()
         {
-            _domintionMarkers = Scene.World.Actors.OfType<DominationMarker>().ToList();
+            _dominationMarkers = Scene.World.Actors.OfType<DominationMarker>().ToList();
         }
 
         public void EnterGame(Player player)
@@ -96,9 +96,9 @@ namespace Mutanimalz.GameRules
                     if (Scene.WinnerPlayerIndex == 0)
                     {
                         int markerCount = 0;
-                        for (int i = 0; i < _domintionMarkers.Count; i++)
+                        for (int i = 0; i < _dominationMarkers.Count; i++)
                         {
-                            DominationMarker dm = _domintionMarkers[i];
+                            DominationMarker dm = _dominationMarkers[i];
                             // Counts markers the attacker's team holds; a marker with no owner yet
                             // never counts.
                             if (dm.Owner != null && dm.Team == mOther.Team)
@@ -162,9 +162,9 @@ namespace Mutanimalz.GameRules
         {
             float deltaTimeMs = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
-            if (_domintionMarkers != null)
+            if (_dominationMarkers != null)
             {
-                foreach (DominationMarker em in (_domintionMarkers))
+                foreach (DominationMarker em in (_dominationMarkers))
                 {
                     // The trigger zone is relative to the marker, so it is moved to world space
                     // before the overlap test.
