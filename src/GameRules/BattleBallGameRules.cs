@@ -43,22 +43,22 @@ namespace Mutanimalz.GameRules
             Scene.World.Add(BattleBall);
 
             // Get a random point
-            bool positionFound = true;
+            bool positionBlocked = true;
 
             // The loop keeps drawing random points in the 320x200 area until the ball overlaps
             // neither a body nor a collision mask; if no free spot exists, it never ends.
-            while (positionFound)
+            while (positionBlocked)
             {
                 BattleBall.Position = Randomizer.GetVector2(Vector2.Zero, new Vector2(320, 200));
-                positionFound = Scene.World.CollisionManager.CheckCollision(BattleBall.Body);
+                positionBlocked = Scene.World.CollisionManager.CheckCollision(BattleBall.Body);
 
-                if (!positionFound)
+                if (!positionBlocked)
                 {
                     foreach (var mask in Scene.World.CollisionManager.CollisionMasks)
                     {
                         if ((mask.BoundingBox + mask.Position).Intersects(BattleBall.Body.BoundingBox + BattleBall.Body.Position))
                         {
-                            positionFound = true;
+                            positionBlocked = true;
                         }
                     }
                 }

@@ -108,7 +108,7 @@ namespace Mutanimalz.GameRules
 			Mutanimal victim = target as Mutanimal;
 
 			// Old score kept so a record is written only when the score really changed.
-			int scorek = victim != null ? victim.Player.Score : 0;
+			int oldScore = victim != null ? victim.Player.Score : 0;
 
 			// No life is lost with a single player or while the victim holds a super shield.
 			if (victim != null && _players.Count > 1 &&
@@ -124,7 +124,7 @@ namespace Mutanimalz.GameRules
 				Scene.SpawnPoints(Scene.ParticleEffects.WinPointsParticleEffect, victim, -1);
 			}
 
-			if (victim != null && victim.Player.Score != scorek)
+			if (victim != null && victim.Player.Score != oldScore)
 			{
 				Scene.Statistics.ScoreRecords.Add(new ScoreRecord(victim.Player, victim.Player.Score, DateTime.Now));
 			}
