@@ -89,11 +89,11 @@ namespace Mutanimalz.GameRules
         {
             if (target is Mutanimal)
             {
-                Mutanimal m = (Mutanimal)target;
+                Mutanimal mutanimal = (Mutanimal)target;
                 // Each spawn gets its own clone so the shield template is never consumed or shared
                 // between fighters.
-                m.Inventory.Add((Inventory)_superShieldPowerUp.Clone());
-                m.HealthPoints = 200;
+                mutanimal.Inventory.Add((Inventory)_superShieldPowerUp.Clone());
+                mutanimal.HealthPoints = 200;
             }
         }
 
@@ -110,92 +110,89 @@ namespace Mutanimalz.GameRules
             // either.
             if (target is Mutanimal && !((Mutanimal)target).IsStunned && !((Mutanimal)target).Player.IsMorphing)
             {
-                Mutanimal t = (Mutanimal)target;
+                Mutanimal targetMutanimal = (Mutanimal)target;
 
-                Mutanimal o = other as Mutanimal;
-
-                int tScore = t != null ? t.Player.Score : 0;
-                int oScore = o != null ? o.Player.Score : 0;
+                Mutanimal otherMutanimal = other as Mutanimal;
 
                 // Projectile hits are credited to the fighter who fired them; projectiles without
                 // a fighter owner give no credit.
-                if (o == null && other is Projectiles.Projectile)
+                if (otherMutanimal == null && other is Projectiles.Projectile)
                 {
-                    Projectiles.Projectile p = (Projectiles.Projectile)other;
-                    o = p.Owner as Mutanimal;
+                    Projectiles.Projectile projectile = (Projectiles.Projectile)other;
+                    otherMutanimal = projectile.Owner as Mutanimal;
                 }
 
-                t.HealthPoints -= (int)amount;
+                targetMutanimal.HealthPoints -= (int)amount;
 
-                if (o != null)
+                if (otherMutanimal != null)
                 {
-                    int tIndex = t.Player.PlayerIndex;
-                    _lastHitBy[tIndex] = o;
+                    int targetIndex = targetMutanimal.Player.PlayerIndex;
+                    _lastHitBy[targetIndex] = otherMutanimal;
                     // Credit lasts 2000 ms, counted down in Update.
-                    _lastHitByTimers[tIndex] = 2000;
+                    _lastHitByTimers[targetIndex] = 2000;
                 }
 
-                if (t.HealthPoints <= 0)
+                if (targetMutanimal.HealthPoints <= 0)
                 {
-                    t.Killed(o);
+                    targetMutanimal.Killed(otherMutanimal);
                 }
             }
         }
 
         public void Killed(Actor target, Actor other)
         {
-            Mutanimal o = other as Mutanimal;
-            Mutanimal t = target as Mutanimal;
+            Mutanimal otherMutanimal = other as Mutanimal;
+            Mutanimal targetMutanimal = target as Mutanimal;
 
-            if (o == null && other is Projectiles.Projectile)
+            if (otherMutanimal == null && other is Projectiles.Projectile)
             {
-                Projectiles.Projectile p = (Projectiles.Projectile)other;
-                o = p.Owner as Mutanimal;
+                Projectiles.Projectile projectile = (Projectiles.Projectile)other;
+                otherMutanimal = projectile.Owner as Mutanimal;
             }
 
-            int tScore = t != null ? t.Player.Score : 0;
-            int oScore = o != null ? o.Player.Score : 0;
+            int targetScore = targetMutanimal != null ? targetMutanimal.Player.Score : 0;
+            int otherScore = otherMutanimal != null ? otherMutanimal.Player.Score : 0;
 
-            if (t != null)
+            if (targetMutanimal != null)
             {
-                int tIndex = t.Player.PlayerIndex;
+                int targetIndex = targetMutanimal.Player.PlayerIndex;
 
                 // A death with no direct killer, such as a fall or a hazard, still scores for
                 // whoever hit the fighter within the last 2000 ms.
-                if (o == null && _lastHitBy[tIndex] != null) 
-                    o = _lastHitBy[tIndex];
+                if (otherMutanimal == null && _lastHitBy[targetIndex] != null) 
+                    otherMutanimal = _lastHitBy[targetIndex];
 
                 // Only a death with no killer and no credited hitter costs a point. The score
                 // never goes below 0, and a fighter still holding the spawn shield loses nothing.
-                if (o == null && !t.InventoryContains<SuperShieldPowerUp>())
+                if (otherMutanimal == null && !targetMutanimal.InventoryContains<SuperShieldPowerUp>())
                 {
-                    if(t.Player.Score > 0)
-                        t.Player.Score -= 1;
+                    if(targetMutanimal.Player.Score > 0)
+                        targetMutanimal.Player.Score -= 1;
 
-                    Scene.SpawnPoints(Scene.ParticleEffects.WinPointsParticleEffect, t, -1);
+                    Scene.SpawnPoints(Scene.ParticleEffects.WinPointsParticleEffect, targetMutanimal, -1);
                 }
             }
 
-            if (o != null)
+            if (otherMutanimal != null)
             {
-                o.Player.Score += 1;
+                otherMutanimal.Player.Score += 1;
 
-                Scene.SpawnPoints(Scene.ParticleEffects.WinPointsParticleEffect, o, 1);
+                Scene.SpawnPoints(Scene.ParticleEffects.WinPointsParticleEffect, otherMutanimal, 1);
             }
 
             // Score records are only added when a score actually changed, so unpenalised deaths
             // leave no entry.
-            if (t != null && t.Player.Score != tScore)
-                Scene.Statistics.ScoreRecords.Add(new ScoreRecord(t.Player, t.Player.Score, DateTime.Now));
+            if (targetMutanimal != null && targetMutanimal.Player.Score != targetScore)
+                Scene.Statistics.ScoreRecords.Add(new ScoreRecord(targetMutanimal.Player, targetMutanimal.Player.Score, DateTime.Now));
 
-            if (o != null && o.Player.Score != oScore)
-                Scene.Statistics.ScoreRecords.Add(new ScoreRecord(o.Player, o.Player.Score, DateTime.Now));
+            if (otherMutanimal != null && otherMutanimal.Player.Score != otherScore)
+                Scene.Statistics.ScoreRecords.Add(new ScoreRecord(otherMutanimal.Player, otherMutanimal.Player.Score, DateTime.Now));
 
             // The winner is declared once the killer reaches or passes the winning score, checked
             // on every kill.
-            if (o != null && o.Player.Score >= Scene.GameRules.Info.WinningScore)
+            if (otherMutanimal != null && otherMutanimal.Player.Score >= Scene.GameRules.Info.WinningScore)
             {
-                Scene.SetWinningPlayer(o.Player);
+                Scene.SetWinningPlayer(otherMutanimal.Player);
             }
         }
 
@@ -220,14 +217,14 @@ namespace Mutanimalz.GameRules
 
         public void MorphEnd(Actor target)
         {
-            Mutanimal m = target as Mutanimal;
+            Mutanimal mutanimal = target as Mutanimal;
 
-            if (m != null)
+            if (mutanimal != null)
             {
                 // Finishing a morph heals 15, capped at the spawn maximum of 200.
-                m.HealthPoints += 15;
-                if (m.HealthPoints > 200)
-                    m.HealthPoints = 200;
+                mutanimal.HealthPoints += 15;
+                if (mutanimal.HealthPoints > 200)
+                    mutanimal.HealthPoints = 200;
             }
         }
         #endregion
