@@ -60,11 +60,11 @@ namespace Mutanimalz.GameRules
         {
             if (target is Mutanimal)
             {
-                Mutanimal t = (Mutanimal)target;
+                Mutanimal mutanimal = (Mutanimal)target;
                 // Each spawn gets its own clone of the shield power-up; its presence later spares
                 // the victim the unattributed-death penalty.
-                t.Inventory.Add((SuperShieldPowerUp)_superShieldPowerUp.Clone());
-                t.HealthPoints = 200;
+                mutanimal.Inventory.Add((SuperShieldPowerUp)_superShieldPowerUp.Clone());
+                mutanimal.HealthPoints = 200;
             }
         }
         #endregion
@@ -89,33 +89,30 @@ namespace Mutanimalz.GameRules
             // Stunned or morphing Mutanimals take no damage at all under these rules.
             if (target is Mutanimal && !((Mutanimal)target).IsStunned && !((Mutanimal)target).Player.IsMorphing)
             {
-                Mutanimal t = (Mutanimal)target;
-                Mutanimal o = other as Mutanimal;
-
-                int targetScore = t != null ? t.Player.Score : 0;
-                int otherScore = o != null ? o.Player.Score : 0;
+                Mutanimal targetMutanimal = (Mutanimal)target;
+                Mutanimal otherMutanimal = other as Mutanimal;
 
                 // A projectile hit is credited to the Mutanimal that owns the projectile.
-                if (o == null)
+                if (otherMutanimal == null)
                     if (other is Projectile)
                     {
-                        Projectile p = (Projectile)other;
-                        o = p.Owner as Mutanimal;
+                        Projectile projectile = (Projectile)other;
+                        otherMutanimal = projectile.Owner as Mutanimal;
                     }
 
-                t.HealthPoints -= (int)amount;
+                targetMutanimal.HealthPoints -= (int)amount;
 
-                if (o != null)
+                if (otherMutanimal != null)
                 {
-                    var i = t.Player.PlayerIndex;
-                    _lastHitBy[i] = o;
+                    var targetIndex = targetMutanimal.Player.PlayerIndex;
+                    _lastHitBy[targetIndex] = otherMutanimal;
                     // Opens a 2000 ms window in which this attacker gets the kill if the victim
                     // dies from an unattributed cause.
-                    _lastHitByTimers[i] = 2000;
+                    _lastHitByTimers[targetIndex] = 2000;
                 }
 
-                if (t.HealthPoints <= 0)
-                    t.Killed(o);
+                if (targetMutanimal.HealthPoints <= 0)
+                    targetMutanimal.Killed(otherMutanimal);
             }
         }
         #endregion
@@ -123,64 +120,64 @@ namespace Mutanimalz.GameRules
         #region Killed
         public void Killed(Actor target, Actor other)
         {
-            Mutanimal k = other as Mutanimal;
-            Mutanimal v = target as Mutanimal;
+            Mutanimal killer = other as Mutanimal;
+            Mutanimal victim = target as Mutanimal;
 
-            if (k == null)
+            if (killer == null)
                 if (other is Projectile)
                 {
-                    Projectile p = (Projectile)other;
-                    k = p.Owner as Mutanimal;
+                    Projectile projectile = (Projectile)other;
+                    killer = projectile.Owner as Mutanimal;
                 }
-            int victimPrevScore = v != null ? v.Player.Score : 0;
-            int killerPrevScore = k != null ? k.Player.Score : 0;
+            int victimPrevScore = victim != null ? victim.Player.Score : 0;
+            int killerPrevScore = killer != null ? killer.Player.Score : 0;
 
-            if (v != null)
+            if (victim != null)
             {
-                var index = v.Player.PlayerIndex;
+                var index = victim.Player.PlayerIndex;
 
                 // A victim with no direct killer is credited to the last attacker still within the
                 // 2000 ms window.
-                if (k == null)
+                if (killer == null)
                     if (_lastHitBy[index] != null)
-                        k = _lastHitBy[index];
+                        killer = _lastHitBy[index];
 
                 // A death with no attacker at all costs one point, unless the victim still carries
                 // the spawn shield.
-                if (k == null)
-                    if (!v.InventoryContains<SuperShieldPowerUp>())
+                if (killer == null)
+                    if (!victim.InventoryContains<SuperShieldPowerUp>())
                     {
                         // Penalties are applied only above zero, so scores never go below zero
                         // through this path.
-                        if (v.Player.Score > 0)
-                            TeamScore(v, -1);
+                        if (victim.Player.Score > 0)
+                            TeamScore(victim, -1);
 
-                        Scene.SpawnPoints(Scene.ParticleEffects.WinPointsParticleEffect, v, -1);
+                        Scene.SpawnPoints(Scene.ParticleEffects.WinPointsParticleEffect, victim, -1);
                     }
 
-                if (k != null)
+                if (killer != null)
                 {
-                    if (v.Team != k.Team)
+                    if (victim.Team != killer.Team)
                     {
-                        TeamScore(k, 1);
-                        Scene.SpawnPoints(Scene.ParticleEffects.WinPointsParticleEffect, k, 1);
+                        TeamScore(killer, 1);
+                        Scene.SpawnPoints(Scene.ParticleEffects.WinPointsParticleEffect, killer, 1);
                     }
                     else
                     {
-                        if (k.Player.Score > 0)
-                            TeamScore(k, -1);
+                        if (killer.Player.Score > 0)
+                            TeamScore(killer, -1);
 
-                        Scene.SpawnPoints(Scene.ParticleEffects.WinPointsParticleEffect, k, -1);
+                        Scene.SpawnPoints(Scene.ParticleEffects.WinPointsParticleEffect, killer, -1);
                     }
                 }
             }
 
             //record the changed scores
-            if (v != null && v.Player.Score != victimPrevScore)
-                Scene.Statistics.ScoreRecords.Add(new ScoreRecord(v.Player, v.Player.Score, DateTime.Now));
+            if (victim != null && victim.Player.Score != victimPrevScore)
+                Scene.Statistics.ScoreRecords.Add(new ScoreRecord(victim.Player, victim.Player.Score, DateTime.Now));
             // A score record is written only when the score actually changed.
-            if (k != null && k.Player.Score != killerPrevScore)
-                Scene.Statistics.ScoreRecords.Add(new ScoreRecord(k.Player, k.Player.Score, DateTime.Now));
+            if (killer != null && killer.Player.Score != killerPrevScore)
+                Scene.Statistics.ScoreRecords.Add(new ScoreRecord(killer.Player, killer.Player.Score, DateTime.Now));
 
             //	end of game check
             if (Scene.TeamAPanel.Score >= Scene.GameRules.Info.WinningScore)
@@ -237,14 +234,14 @@ namespace Mutanimalz.GameRules
         #region MorphEnd
         public void MorphEnd(Actor target)
         {
-            Mutanimal m = target as Mutanimal;
+            Mutanimal mutanimal = target as Mutanimal;
 
-            if (m != null)
+            if (mutanimal != null)
             {
                 // Finishing a morph heals 15 points, capped at the 200 given at spawn.
-                m.HealthPoints += 15;
-                if (m.HealthPoints > 200)
-                    m.HealthPoints = 200;
+                mutanimal.HealthPoints += 15;
+                if (mutanimal.HealthPoints > 200)
+                    mutanimal.HealthPoints = 200;
             }
         }
         #endregion
