@@ -51,8 +51,8 @@ namespace Mutanimalz.GameRules
         {
             if (target is Mutanimal)
             {
-                Mutanimal m = (Mutanimal)target;
-                m.HealthPoints = 200;
+                Mutanimal mutanimal = (Mutanimal)target;
+                mutanimal.HealthPoints = 200;
             }
         }
 
@@ -60,8 +60,8 @@ namespace Mutanimalz.GameRules
         {
             if (target is Mutanimal)
             {
-                Mutanimal m = (Mutanimal)target;
-                m.HealthPoints = 200;
+                Mutanimal mutanimal = (Mutanimal)target;
+                mutanimal.HealthPoints = 200;
             }
         }
 
@@ -98,10 +98,10 @@ namespace Mutanimalz.GameRules
                         int markerCount = 0;
                         for (int i = 0; i < _dominationMarkers.Count; i++)
                         {
-                            DominationMarker dm = _dominationMarkers[i];
+                            DominationMarker marker = _dominationMarkers[i];
                             // Counts markers the attacker's team holds; a marker with no owner yet
                             // never counts.
-                            if (dm.Owner != null && dm.Team == mOther.Team)
+                            if (marker.Owner != null && marker.Team == mOther.Team)
                             {
                                 markerCount += 1;
                             }
@@ -164,27 +164,27 @@ namespace Mutanimalz.GameRules
 
             if (_dominationMarkers != null)
             {
-                foreach (DominationMarker em in (_dominationMarkers))
+                foreach (DominationMarker marker in _dominationMarkers)
                 {
                     // The trigger zone is relative to the marker, so it is moved to world space
                     // before the overlap test.
-                    BoundingBox2D dMarker = em.TriggerZone + em.Position;
+                    BoundingBox2D triggerZone = marker.TriggerZone + marker.Position;
 
                     foreach (Actor actor in Scene.World.Actors)
                     {
-                        Mutanimal m = actor as Mutanimal;
-                        if (m != null)
+                        Mutanimal mutanimal = actor as Mutanimal;
+                        if (mutanimal != null)
                         {
-                            if (!(m is Ump))
+                            if (!(mutanimal is Ump))
                             {
-                                BoundingBox2D mBB = m.Body.BoundingBox + m.Body.Position;
+                                BoundingBox2D mutanimalBox = mutanimal.Body.BoundingBox + mutanimal.Body.Position;
 
-                                if (dMarker.Intersects(mBB))
+                                if (triggerZone.Intersects(mutanimalBox))
                                 {
                                     // Each overlapping Mutanimal in turn takes the marker, so when
                                     // several stand on it the last one in the actor list wins.
-                                    em.Owner = m;
-                                    em.Team = m.Player.Team;
+                                    marker.Owner = mutanimal;
+                                    marker.Team = mutanimal.Player.Team;
                                 }
                             } 
                         }
@@ -192,7 +192,7 @@ namespace Mutanimalz.GameRules
 
                     // Each team has one timer shared by all markers, and every held marker adds
                     // the frame time to it, so two markers fill it twice as fast.
-                    if (em.Team == Team.A)
+                    if (marker.Team == Team.A)
                     {
                         counterA += deltaTimeMs;
                         if (counterA > 3000)
@@ -205,7 +205,7 @@ namespace Mutanimalz.GameRules
                             CheckWinner();
                         }
                     }
-                    else if (em.Team == Team.B)
+                    else if (marker.Team == Team.B)
                     {
                         counterB += deltaTimeMs;
                         if (counterB > 3000)
@@ -242,13 +242,13 @@ namespace Mutanimalz.GameRules
 
         public void MorphEnd(Actor target)
         {
-            Mutanimal m = target as Mutanimal;
+            Mutanimal mutanimal = target as Mutanimal;
 
             // Health is restored only when the morph ends on a different actor from the one that
             // began it.
-            if (_prevTarget != target && m != null && !(m is Ump))
+            if (_prevTarget != target && mutanimal != null && !(mutanimal is Ump))
             {
-                m.HealthPoints = 200;
+                mutanimal.HealthPoints = 200;
             }
         }
         float counterA;
