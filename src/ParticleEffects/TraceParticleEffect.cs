@@ -98,40 +98,40 @@ namespace Mutanimalz.ParticleEffects
         {
             foreach (Particle particle in _particles)
             {
-                TraceState t = _buffer[particle.Data];
-                Animation a = t.Animation;
+                TraceState state = _buffer[particle.Data];
+                Animation animation = state.Animation;
                 SpriteEffects effects = SpriteEffects.None;
 
-                if (t.Direction == Direction.Left)
+                if (state.Direction == Direction.Left)
                     effects = SpriteEffects.FlipHorizontally;
 
                 // The shared Animation is rewound to the recorded frame only for this draw and
                 // restored afterwards, so the live actor's frame is left as it was.
-                int oldFrameIndex = a.FrameIndex;
-                a.FrameIndex = t.FrameIndex;
+                int oldFrameIndex = animation.FrameIndex;
+                animation.FrameIndex = state.FrameIndex;
 
-                Vector2 p = new Vector2((int)particle.Position.X, (int)particle.Position.Y);
+                Vector2 framePosition = new Vector2((int)particle.Position.X, (int)particle.Position.Y);
 
                 // Fade factor: with a 400 ms duration, a particle at 100 ms draws at 0.75 of its
                 // colour.
-                Vector4 volume = particle.Color * (1f - particle.Timer / particle.Duration);
+                Vector4 fadedColor = particle.Color * (1f - particle.Timer / particle.Duration);
 
-                Color c = new Color(t.Color * volume);
-                a.Draw(gameTime, spriteBatch, p, c, 0, 1f, effects, 0f);
+                Color color = new Color(state.Color * fadedColor);
+                animation.Draw(gameTime, spriteBatch, framePosition, color, 0, 1f, effects, 0f);
 
-                if (t.GlowTexture != null && t.Glow > 0f)
+                if (state.GlowTexture != null && state.Glow > 0f)
                 {
-                    c = new Color(t.Glow * volume);
+                    color = new Color(state.Glow * fadedColor);
 
-                    Texture2D texture = t.Animation.Texture;
+                    Texture2D texture = state.Animation.Texture;
                     // The glow pass reuses the same frame layout with the glow texture swapped in,
                     // then puts the original texture back.
-                    t.Animation.Texture = t.GlowTexture;
-                    t.Animation.Draw(gameTime, spriteBatch, p, c, 0, 1f, effects, 0f);
-                    t.Animation.Texture = texture;
+                    state.Animation.Texture = state.GlowTexture;
+                    state.Animation.Draw(gameTime, spriteBatch, framePosition, color, 0, 1f, effects, 0f);
+                    state.Animation.Texture = texture;
                 }
 
-                a.FrameIndex = oldFrameIndex;
+                animation.FrameIndex = oldFrameIndex;
             }
         }
 
