@@ -60,14 +60,13 @@ namespace Mutanimalz.ParticleEffects
 		protected override void Draw(GameTime gameTime, SpriteBatch spriteBatch, Vector2 position, Particle particle)
 		{
 			// A dim 3x4 halo is drawn one pixel left, then a bright 1x2 core over it.
-			Vector2 position2 = new Vector2((int)particle.Position.X - 1, (int)particle.Position.Y);
-			Vector4 color2 = particle.Color;
-			color2 *= 0.2f;
-			spriteBatch.Draw(_pixel, position2, null, new Color(color2), particle.Rotation, Vector2.Zero, new Vector2(3, 4), SpriteEffects.None, 0.0f);
+			Vector2 haloPosition = new Vector2((int)particle.Position.X - 1, (int)particle.Position.Y);
+			Vector4 haloColor = particle.Color;
+			haloColor *= 0.2f;
+			spriteBatch.Draw(_pixel, haloPosition, null, new Color(haloColor), particle.Rotation, Vector2.Zero, new Vector2(3, 4), SpriteEffects.None, 0.0f);
 
-			Vector4 color3 = particle.Color;
-			Vector2 position3 = new Vector2((int)particle.Position.X, (int)particle.Position.Y + 1);
-			spriteBatch.Draw(_pixel, position3, null, new Color(color3), particle.Rotation, Vector2.Zero, new Vector2(1, 2), SpriteEffects.None, 0.0f);
+			Vector2 corePosition = new Vector2((int)particle.Position.X, (int)particle.Position.Y + 1);
+			spriteBatch.Draw(_pixel, corePosition, null, new Color(particle.Color), particle.Rotation, Vector2.Zero, new Vector2(1, 2), SpriteEffects.None, 0.0f);
 		}
 	}
 }

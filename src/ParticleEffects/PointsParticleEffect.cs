@@ -38,7 +38,6 @@ namespace Mutanimalz.ParticleEffects
             base.GetFadeColor(particle, out colorResult);
 
             position += particle.Position;
-            var p = new Vector2((int)position.X, (int)position.Y);
             string text = particle.Data.ToString();
             // Text is used as a format string only for values of 0 or more; negative values are
             // drawn as plain numbers.
