@@ -136,7 +136,7 @@ namespace Mutanimalz
             MergeX(boxes);
             MergeY(boxes);
             // Flatten and remove empty boxes
-            BoundingBox2D[] a = FlattenBoxes(boxes);
+            BoundingBox2D[] xThenY = FlattenBoxes(boxes);
 
 
             // Swap optimize method
@@ -146,16 +146,16 @@ namespace Mutanimalz
             MergeY(boxes);
             MergeX(boxes);
             // Flatten and remove empty boxes
-            BoundingBox2D[] b = FlattenBoxes(boxes);
+            BoundingBox2D[] yThenX = FlattenBoxes(boxes);
 
 
-            if (a.Length < b.Length)
+            if (xThenY.Length < yThenX.Length)
             {
-                return a;
+                return xThenY;
             }
             else
             {
-                return b;
+                return yThenX;
             }
         }
     }

@@ -66,12 +66,12 @@ namespace Mutanimalz.Audio
 
         int GetNextTrack()
         {
-            int c = CurrentTrack + 1;
+            int nextTrack = CurrentTrack + 1;
 
             // Wraps past the last track, so with one track the next index is also 0.
-            if (c > Tracks.Count - 1) c = 0;
+            if (nextTrack > Tracks.Count - 1) nextTrack = 0;
 
-            return c;
+            return nextTrack;
         }
 
         /// <summary>
