@@ -17,7 +17,7 @@ namespace Mutanimalz
         /// <summary>
         /// Tests the tiles crossed between a and b; any solid tile blocks sight.
         /// </summary>
-        public static bool IsLignOfSight(TileMap tileMap, Vector2 a, Vector2 b)
+        public static bool IsLineOfSight(TileMap tileMap, Vector2 a, Vector2 b)
         {
             // Both points are moved into tile-map space before the tile indices are worked out.
             a -= tileMap.Position;
@@ -75,7 +75,7 @@ namespace Mutanimalz
             public Line(Vector2 a, Vector2 b)
             {
                 // A vertical segment (equal X) divides by zero here and gives an infinite or NaN
-                // slope, which IsLignOfSight does not use.
+                // slope, which IsLineOfSight does not use.
                 _slope = (b.Y - a.Y) / (b.X - a.X);
                 _height = a.Y - (_slope * a.X);
             }
@@ -140,7 +140,7 @@ namespace Mutanimalz
 
                     if (tile != null)
                     {
-                        bool b = false;
+                        bool drawnByBoxes = false;
 
                         if (tile is WorldTile)
                         {
@@ -173,13 +173,13 @@ namespace Mutanimalz
                                     }
                                 }
 
-                                b = true;
+                                drawnByBoxes = true;
                             }
                         }
 
                         // Air tiles draw nothing; other tiles without box lists use their single
                         // bounding box.
-                        if (tile.TileType != TileType.Air && !b)
+                        if (tile.TileType != TileType.Air && !drawnByBoxes)
                         {
                             Vector2 vector = TileVector.ToVector(v, tileMap.TileSize);
 

@@ -144,7 +144,7 @@ namespace Mutanimalz.GameObjects
             start -= layer.Position;
             end -= layer.Position;
 
-            return TileMapHelper.IsLignOfSight(layer.TileMap, start, end);
+            return TileMapHelper.IsLineOfSight(layer.TileMap, start, end);
         }
 
         public void AddLayer(WorldLayer layer)

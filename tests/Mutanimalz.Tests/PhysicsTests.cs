@@ -99,9 +99,9 @@ namespace Mutanimalz.Tests
             TileMap map = LoadMap();
 
             // Straight down onto the Solid tile, straight down the column beside it, and across.
-            Assert.False(TileMapHelper.IsLignOfSight(map, new Vector2(56, 8), new Vector2(56, 44)));
-            Assert.True(TileMapHelper.IsLignOfSight(map, new Vector2(40, 8), new Vector2(40, 44)));
-            Assert.False(TileMapHelper.IsLignOfSight(map, new Vector2(8, 40), new Vector2(56, 36)));
+            Assert.False(TileMapHelper.IsLineOfSight(map, new Vector2(56, 8), new Vector2(56, 44)));
+            Assert.True(TileMapHelper.IsLineOfSight(map, new Vector2(40, 8), new Vector2(40, 44)));
+            Assert.False(TileMapHelper.IsLineOfSight(map, new Vector2(8, 40), new Vector2(56, 36)));
         }
     }
 }
