@@ -51,10 +51,10 @@ namespace Mutanimalz
             return newTexture;
         }
 
-        public Color GetColor(int index, int color)
+        public Color GetColor(int index, int column)
         {
-            // Here index is the row and color is the column.
-            return _colors[index * _texture.Width + color];
+            // Here index is the row, as in Replace.
+            return _colors[index * _texture.Width + column];
         }
     }
 }
