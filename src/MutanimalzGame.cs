@@ -15,14 +15,11 @@ using Mutanimalz.Statistics;
 namespace Mutanimalz
 {
 	/// <summary>
-	/// This is the main type for your game
+	/// Root game object holding shared rendering, input, sound and scene services used by every
+	/// scene.
 	/// </summary>
 	public class MutanimalzGame : Microsoft.Xna.Framework.Game
 	{
-		/// <summary>
-		/// Root game object holding shared rendering, input, sound and scene services used by every
-		/// scene.
-		/// </summary>
 		private GraphicsDeviceManager _graphics;
 		private ResolutionManager _resolution;
 		 private SpriteBatch _spriteBatch;
