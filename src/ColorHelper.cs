@@ -16,9 +16,9 @@ namespace Mutanimalz
         }
 
         /// <summary>
-        /// Despite the name, this sets alpha (W), not brightness.
+        /// Sets alpha (W) and keeps R, G and B.
         /// </summary>
-        public static Color SetBrightness(Color color, float value)
+        public static Color SetAlpha(Color color, float value)
         {
             Vector4 v = color.ToVector4();
             v.W = value;

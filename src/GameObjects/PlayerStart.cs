@@ -263,7 +263,7 @@ namespace Mutanimalz.GameObjects
 					// Hologram floats 34 units above the pad and bobs 2 units up and down.
 					float up = (float)Math.Sin(_timer) * 2.0f - 34;
 					c = ColorHelper.AddBrightness(c, 0.3f);
-					c = ColorHelper.SetBrightness(c, 0.6f) * 0.8f;
+					c = ColorHelper.SetAlpha(c, 0.6f) * 0.8f;
 					Holograms.Draw(gameTime, Game.SpriteBatch, position + new Vector2(0, (int)up), c, 0, 1.0f, SpriteEffects.None, 0.0f);
 				}
 			}
