@@ -24,7 +24,7 @@ namespace Mutanimalz.GameRules
         public bool IsTeamPlay { get { return true; } }
         public GameRulesInfo Info { get; private set; }
 
-        private List<DominationMarker> _domintionMarkers;
+        private List<DominationMarker> _dominationMarkers;
 
         public TeamDominationGameRules(MutanimalzGame game, GameRulesInfo info)
         {
@@ -39,7 +39,7 @@ namespace Mutanimalz.GameRules
 
         public void Initialize()
         {
-            _domintionMarkers = Scene.World.Actors.OfType<DominationMarker>().ToList();
+            _dominationMarkers = Scene.World.Actors.OfType<DominationMarker>().ToList();
         }
 
         public void EnterGame(Player player)
@@ -51,8 +51,8 @@ namespace Mutanimalz.GameRules
         {
             if (target is Mutanimal)
             {
-                Mutanimal m = (Mutanimal)target;
-                m.HealthPoints = 200;
+                Mutanimal mutanimal = (Mutanimal)target;
+                mutanimal.HealthPoints = 200;
             }
         }
 
@@ -60,8 +60,8 @@ namespace Mutanimalz.GameRules
         {
             if (target is Mutanimal)
             {
-                Mutanimal m = (Mutanimal)target;
-                m.HealthPoints = 200;
+                Mutanimal mutanimal = (Mutanimal)target;
+                mutanimal.HealthPoints = 200;
             }
         }
 
@@ -96,12 +96,12 @@ namespace Mutanimalz.GameRules
                     if (Scene.WinnerPlayerIndex == 0)
                     {
                         int markerCount = 0;
-                        for (int i = 0; i < _domintionMarkers.Count; i++)
+                        for (int i = 0; i < _dominationMarkers.Count; i++)
                         {
-                            DominationMarker dm = _domintionMarkers[i];
+                            DominationMarker marker = _dominationMarkers[i];
                             // Counts markers the attacker's team holds; a marker with no owner yet
                             // never counts.
-                            if (dm.Owner != null && dm.Team == mOther.Team)
+                            if (marker.Owner != null && marker.Team == mOther.Team)
                             {
                                 markerCount += 1;
                             }
@@ -162,29 +162,29 @@ namespace Mutanimalz.GameRules
         {
             float deltaTimeMs = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
 
-            if (_domintionMarkers != null)
+            if (_dominationMarkers != null)
             {
-                foreach (DominationMarker em in (_domintionMarkers))
+                foreach (DominationMarker marker in _dominationMarkers)
                 {
                     // The trigger zone is relative to the marker, so it is moved to world space
                     // before the overlap test.
-                    BoundingBox2D dMarker = em.TriggerZone + em.Position;
+                    BoundingBox2D triggerZone = marker.TriggerZone + marker.Position;
 
                     foreach (Actor actor in Scene.World.Actors)
                     {
-                        Mutanimal m = actor as Mutanimal;
-                        if (m != null)
+                        Mutanimal mutanimal = actor as Mutanimal;
+                        if (mutanimal != null)
                         {
-                            if (!(m is Ump))
+                            if (!(mutanimal is Ump))
                             {
-                                BoundingBox2D mBB = m.Body.BoundingBox + m.Body.Position;
+                                BoundingBox2D mutanimalBox = mutanimal.Body.BoundingBox + mutanimal.Body.Position;
 
-                                if (dMarker.Intersects(mBB))
+                                if (triggerZone.Intersects(mutanimalBox))
                                 {
                                     // Each overlapping Mutanimal in turn takes the marker, so when
                                     // several stand on it the last one in the actor list wins.
-                                    em.Owner = m;
-                                    em.Team = m.Player.Team;
+                                    marker.Owner = mutanimal;
+                                    marker.Team = mutanimal.Player.Team;
                                 }
                             } 
                         }
@@ -192,7 +192,7 @@ namespace Mutanimalz.GameRules
 
                     // Each team has one timer shared by all markers, and every held marker adds
                     // the frame time to it, so two markers fill it twice as fast.
-                    if (em.Team == Team.A)
+                    if (marker.Team == Team.A)
                     {
                         counterA += deltaTimeMs;
                         if (counterA > 3000)
@@ -205,7 +205,7 @@ namespace Mutanimalz.GameRules
                             CheckWinner();
                         }
                     }
-                    else if (em.Team == Team.B)
+                    else if (marker.Team == Team.B)
                     {
                         counterB += deltaTimeMs;
                         if (counterB > 3000)
@@ -242,13 +242,13 @@ namespace Mutanimalz.GameRules
 
         public void MorphEnd(Actor target)
         {
-            Mutanimal m = target as Mutanimal;
+            Mutanimal mutanimal = target as Mutanimal;
 
             // Health is restored only when the morph ends on a different actor from the one that
             // began it.
-            if (_prevTarget != target && m != null && !(m is Ump))
+            if (_prevTarget != target && mutanimal != null && !(mutanimal is Ump))
             {
-                m.HealthPoints = 200;
+                mutanimal.HealthPoints = 200;
             }
         }
         float counterA;
