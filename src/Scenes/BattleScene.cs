@@ -116,7 +116,7 @@ namespace Mutanimalz.Scenes
         /// <summary>
         /// Time scale for the slow-motion finish; it shrinks from 0.3 after a winner is set.
         /// </summary>
-        float _coolTimer = 0.3f;
+        float _slowMotionScale = 0.3f;
         Vector2 _cameraPositionA = Vector2.Zero;
         Vector2 _cameraPositionB = Vector2.Zero;
 
@@ -327,15 +327,15 @@ namespace Mutanimalz.Scenes
             }
         }
 
-        void SetupPlayer(Player player, int i)
+        void SetupPlayer(Player player, int inputIndex)
         {
             // Records the player under the slot number before _playerCount is incremented below.
             _recorder.Players[_playerCount] = player;
 
-            player.Input = _inactivePlayerInputs[i];
-            player.Individual = Individuals[i];
-            player.SortOrder = i;
-            _inactivePlayerInputs[i] = null;
+            player.Input = _inactivePlayerInputs[inputIndex];
+            player.Individual = Individuals[inputIndex];
+            player.SortOrder = inputIndex;
+            _inactivePlayerInputs[inputIndex] = null;
             _playerCount++;
             GameRules.EnterGame(player);
             SortHUDS();
@@ -401,23 +401,23 @@ namespace Mutanimalz.Scenes
 
             if (WinnerPlayerIndex > 0)
             {
-                // Each step scales the world's elapsed time by _coolTimer, which drops by 0.00008
-                // per millisecond: from 0.3 it reaches 0.01 after about 3.6 s, and the world then
-                // freezes.
-                if (_coolTimer > 0.01f)
+                // Each step scales the world's elapsed time by _slowMotionScale, which drops by
+                // 0.00008 per millisecond: from 0.3 it reaches 0.01 after about 3.6 s, and the world
+                // then freezes.
+                if (_slowMotionScale > 0.01f)
                 {
-                    _coolTimer -= 0.00008f * t;
-                    long tick = (long)((gameTime.ElapsedGameTime.Ticks * _coolTimer));
+                    _slowMotionScale -= 0.00008f * t;
+                    long tick = (long)(gameTime.ElapsedGameTime.Ticks * _slowMotionScale);
                     TimeSpan timespan = new TimeSpan(tick);
-                    GameTime g = new GameTime(gameTime.TotalGameTime, timespan);
-                    World.Update(g);
+                    GameTime slowedTime = new GameTime(gameTime.TotalGameTime, timespan);
+                    World.Update(slowedTime);
                 }
 
                 Earthquake.Update(gameTime);
 
-                // The overlay starts updating at once, because _coolTimer begins at 0.3, below
-                // 0.5.
-                if (_coolTimer < 0.5f)
+                // The overlay starts updating at once, because _slowMotionScale begins at 0.3,
+                // below 0.5.
+                if (_slowMotionScale < 0.5f)
                 {
                     _winnerOverlay.Update(gameTime);
                 }
@@ -463,7 +463,6 @@ namespace Mutanimalz.Scenes
         bool _showMenu;
         public override void Update(GameTime gameTime)
         {
-            float t = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
             // While the pause menu is open the whole game update is skipped, including music and
             // input polling.
             if (_showMenu)
@@ -492,15 +491,15 @@ namespace Mutanimalz.Scenes
 
             // The translation is truncated to whole pixels so earthquake shake does not blur
             // sprites.
-            Matrix m = Earthquake.Matrix * Game.Resolution.TransformMatrix;
+            Matrix transform = Earthquake.Matrix * Game.Resolution.TransformMatrix;
 
-            m.M41 = (int)m.M41;
-            m.M42 = (int)m.M42;
+            transform.M41 = (int)transform.M41;
+            transform.M42 = (int)transform.M42;
 
-            Game.SpriteBatch.Begin(SpriteSortMode.Deferred, null, null, null, null, null, m);
+            Game.SpriteBatch.Begin(SpriteSortMode.Deferred, null, null, null, null, null, transform);
             Game.SpriteBatch.GraphicsDevice.SamplerStates[0] = Game.SamplerState;
             Game.Resolution.SetScissorByMatrix(Earthquake.Matrix);
-            Game.PrimitiveBatch.WorldTransform = m;
+            Game.PrimitiveBatch.WorldTransform = transform;
 
             World.Draw(gameTime, Game.SpriteBatch);
 
