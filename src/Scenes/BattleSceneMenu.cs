@@ -158,7 +158,7 @@ namespace Mutanimalz.Scenes
                     SceneManager.ChangeScene("WorldSelectionScene", new SceneTransitions.FadeSceneTransition(Game));
                 }
 
-                if (_selectedMenuIndex == 3) // GotToMainMenu
+                if (_selectedMenuIndex == 3) // Main menu
                 {
                     Game.SoundManager.GetCue("Menu_Select").Play();
 

@@ -23,7 +23,7 @@ namespace Mutanimalz.Scenes
         private Texture2D _title;
 
         /// <summary>
-        /// Starts at 340, near the bottom of the 384-pixel-high view, so the first line scrolls
+        /// Starts at 340, near the bottom of the 400-pixel-high view, so the first line scrolls
         /// into sight.
         /// </summary>
         private float _pos = 340;
@@ -163,13 +163,13 @@ namespace Mutanimalz.Scenes
 
             for (int i = 0; i < _text.Length; i++)
             {
-                var t = _text[i].ToUpper();
+                var line = _text[i].ToUpper();
                 // Empty entries draw nothing but still take a 16-pixel line, acting as spacing.
-                if (!string.IsNullOrEmpty(t))
+                if (!string.IsNullOrEmpty(line))
                 {
-                    Vector2 textSize = Game.PointFont.MeasureString(t);
+                    Vector2 textSize = Game.PointFont.MeasureString(line);
                     // X is truncated to whole pixels so centred text stays crisp.
-                    Game.SpriteBatch.DrawString(Game.PointFont, t, new Vector2((int)(320f - textSize.X * 0.5f), _pos + i * 16f), Color.White);
+                    Game.SpriteBatch.DrawString(Game.PointFont, line, new Vector2((int)(320f - textSize.X * 0.5f), _pos + i * 16f), Color.White);
                 }
             }
 
