@@ -72,8 +72,6 @@ namespace Mutanimalz.Scenes
 
         public override void Update(GameTime gameTime)
         {
-            var elapsed = gameTime.ElapsedGameTime.TotalMilliseconds;
-
             foreach (var item in _menuItems)
             {                
                 //do nothing
@@ -154,13 +152,13 @@ namespace Mutanimalz.Scenes
             Game.SpriteBatch.Draw(_gameModePictures[_selectedMenuIndex], new Vector2(164, 294), Color.White);
             // "[BR]" in a description marks a line break; lines are upper-cased and drawn 10
             // pixels apart.
-            string[] s = SelectedGameRules.Info.Description.ToUpper().Split(new string[] { "[BR]" }, StringSplitOptions.None);
-            int w = _gameModePictures[_selectedMenuIndex].Width;
-            for (int i = 0; i < s.Length; i++)
+            string[] descriptionLines = SelectedGameRules.Info.Description.ToUpper().Split(new string[] { "[BR]" }, StringSplitOptions.None);
+            int pictureWidth = _gameModePictures[_selectedMenuIndex].Width;
+            for (int i = 0; i < descriptionLines.Length; i++)
             {
                 // The description starts 8 pixels past the picture's right edge, taken from the
                 // picture's width.
-                Game.SpriteBatch.DrawString(Game.PointFont, s[i], new Vector2(164+w+ 8, 280 + 10 * i), Color.YellowGreen);
+                Game.SpriteBatch.DrawString(Game.PointFont, descriptionLines[i], new Vector2(164+pictureWidth+ 8, 280 + 10 * i), Color.YellowGreen);
             }
 
 

@@ -63,8 +63,6 @@ namespace Mutanimalz.Scenes
 
         public override void Update(GameTime gameTime)
         {
-            float elapsed = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
-
             if (Input.Enter.IsPressedOnce ||
                 Input.Back.IsPressedOnce)
             {
