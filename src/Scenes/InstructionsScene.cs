@@ -41,7 +41,7 @@ namespace Mutanimalz.Scenes
         private Texture2D _backTexture;
 
         private float _scrollPos;
-        private float _scrollTar;
+        private float _scrollTarget;
 
         private int _index;
         private float _changeCounter;
@@ -164,17 +164,17 @@ namespace Mutanimalz.Scenes
 
             // A new page change starts only when no slide is running, so key presses during a
             // slide are ignored.
-            if (_scrollTar == 0)
+            if (_scrollTarget == 0)
             {
                 if (Input.Left.IsPressedOnce)
                 {
-                    _scrollTar = 640.0f;
+                    _scrollTarget = 640.0f;
                 }
                 if (Input.Right.IsPressedOnce)
                 {
                     // If both keys are pressed in the same frame, Right wins because it is checked
                     // last.
-                    _scrollTar = -640.0f;
+                    _scrollTarget = -640.0f;
                 }
             }
             else
@@ -182,24 +182,24 @@ namespace Mutanimalz.Scenes
                 _changeCounter += deltaTimeMs;
                 // Cosine ease from 0 to the target over 500 ms: at 250 ms it is (1 - cos(pi/2)) *
                 // 0.5 = 0.5, so the page has moved 320 pixels.
-                _scrollPos = (1f - (float)Math.Cos(MathHelper.Pi * _changeCounter / 500.0)) * 0.5f * _scrollTar;
+                _scrollPos = (1f - (float)Math.Cos(MathHelper.Pi * _changeCounter / 500.0)) * 0.5f * _scrollTarget;
 
                 // The index changes only once the slide ends; until then Draw pairs the old page
                 // with its neighbor, offset by one page width.
                 if (_changeCounter >= 500)
                 {
-                    if (_scrollTar > 0)
+                    if (_scrollTarget > 0)
                     {
                         // A positive target slides the content right, revealing the previous page
                         // on the left.
                         _index = Wrap(_index - 1);
                     }
-                    if (_scrollTar < 0)
+                    if (_scrollTarget < 0)
                     {
                         _index = Wrap(_index + 1);
                     }
                     _changeCounter = 0;
-                    _scrollTar = 0;
+                    _scrollTarget = 0;
                     _scrollPos = 0;
                 }
             }
@@ -223,21 +223,21 @@ namespace Mutanimalz.Scenes
 
             Game.SpriteBatch.Draw(Background, Vector2.Zero, Color.White);
 
-            InstructionsInfo ins1 = Instructions[_index];
+            InstructionsInfo page = Instructions[_index];
             Vector2 pos = new Vector2(_scrollPos, 0);
-            DrawInstructions(ins1, pos);
+            DrawInstructions(page, pos);
 
-            if (_scrollTar > 0)
+            if (_scrollTarget > 0)
             {
                 // The incoming page sits one page width to the side it comes from, so the two
                 // pages move together as one strip.
-                InstructionsInfo ins2 = Instructions[Wrap(_index - 1)];
-                DrawInstructions(ins2, pos - new Vector2(640.0f, 0));
+                InstructionsInfo neighborPage = Instructions[Wrap(_index - 1)];
+                DrawInstructions(neighborPage, pos - new Vector2(640.0f, 0));
             }
-            if (_scrollTar < 0)
+            if (_scrollTarget < 0)
             {
-                InstructionsInfo ins2 = Instructions[Wrap(_index + 1)];
-                DrawInstructions(ins2, pos + new Vector2(640.0f, 0));
+                InstructionsInfo neighborPage = Instructions[Wrap(_index + 1)];
+                DrawInstructions(neighborPage, pos + new Vector2(640.0f, 0));
             }
 
             Game.SpriteBatch.Draw(_backTexture, new Vector2(20, 364), Color.White);
@@ -265,21 +265,21 @@ namespace Mutanimalz.Scenes
         {
             string title = ins.Title.ToUpper();
 
-            Vector2 mid = Game.StoneFont.MeasureString(title);
+            Vector2 titleSize = Game.StoneFont.MeasureString(title);
             // Centers the title within one 640-wide page, then shifts it by the page's scroll
             // offset.
-            Vector2 strP = new Vector2((640.0f - mid.X) * 0.5f, 20) + pos;
+            Vector2 titlePosition = new Vector2((640.0f - titleSize.X) * 0.5f, 20) + pos;
 
             Color shadowColor = Color.Black;
             shadowColor.A = 128;
 
-            Game.SpriteBatch.DrawString(Game.StoneFont, title, strP + new Vector2(-1), shadowColor);
-            Game.SpriteBatch.DrawString(Game.StoneFont, title, strP + new Vector2(1, -1), shadowColor);
-            Game.SpriteBatch.DrawString(Game.StoneFont, title, strP + new Vector2(-1, 1), shadowColor);
+            Game.SpriteBatch.DrawString(Game.StoneFont, title, titlePosition + new Vector2(-1), shadowColor);
+            Game.SpriteBatch.DrawString(Game.StoneFont, title, titlePosition + new Vector2(1, -1), shadowColor);
+            Game.SpriteBatch.DrawString(Game.StoneFont, title, titlePosition + new Vector2(-1, 1), shadowColor);
             // The first three offsets give a one-pixel outline and the fourth a drop shadow; all
             // are drawn before the white text so the text stays on top.
-            Game.SpriteBatch.DrawString(Game.StoneFont, title, strP + new Vector2(5), shadowColor);
-            Game.SpriteBatch.DrawString(Game.StoneFont, title, strP, Color.White);
+            Game.SpriteBatch.DrawString(Game.StoneFont, title, titlePosition + new Vector2(5), shadowColor);
+            Game.SpriteBatch.DrawString(Game.StoneFont, title, titlePosition, Color.White);
 
             foreach (Image img in ins.Images)
             {
