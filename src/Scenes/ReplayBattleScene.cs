@@ -124,7 +124,7 @@ namespace Mutanimalz.Scenes
             else if (_speed < 0)
             {
                 // The counter must pass the magnitude of the speed, so -2 runs one tick every
-                // fourth frame and -1 every third frame.
+                // third frame and -1 every second frame.
                 if (_tickSkip > -_speed)
                 {
                     gameTime = _replayer.Update(gameTime);
