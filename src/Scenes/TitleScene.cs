@@ -49,13 +49,13 @@ namespace Mutanimalz.Scenes
         int _selectedMenuIndex;
         SoundElement Music_Theme;
         IGameVisual _title;
-        GameStatistics s;
+        GameStatistics _statistics;
 
         public TitleScene(MutanimalzGame game)
             : base(game.SceneManager)
         {
             Game = game;
-            s = new GameStatistics(game);
+            _statistics = new GameStatistics(game);
             // Selection starts on the first entry, "Start Game"; index 0 is never a valid
             // selection.
             _selectedMenuIndex = 1;
@@ -122,7 +122,7 @@ namespace Mutanimalz.Scenes
             {
                 current.IsSelected = (current.SelectionIndex == _selectedMenuIndex);
                 current.Update(gameTime);
-                current.Opacity = (float)_title.Color.A / 255f;
+                current.Opacity = _title.Color.A / 255f;
             }
 
         }
@@ -142,7 +142,7 @@ namespace Mutanimalz.Scenes
                 current.Update(gameTime);
                 // Alpha 0..255 becomes opacity 0..1; for example alpha 128 gives about 0.5, so the
                 // menu fades in together with the title.
-                current.Opacity = (float)_title.Color.A / 255f;
+                current.Opacity = _title.Color.A / 255f;
             }
             if (Input.Down.IsPressedOnce)
             {
