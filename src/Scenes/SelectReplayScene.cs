@@ -202,9 +202,9 @@ namespace Mutanimalz.Scenes
                     Music_Theme.FadeOut(1500);
                     // The selected replay's info and file path are handed on together, so playback
                     // uses the same file the menu described.
-                    ReplayMenuItem endGameMenuItem = _menuItems[_selectedMenuIndex];
+                    ReplayMenuItem selectedItem = _menuItems[_selectedMenuIndex];
 
-                    Game.LoadReplayWorldMap(endGameMenuItem.Info, endGameMenuItem.Filename);
+                    Game.LoadReplayWorldMap(selectedItem.Info, selectedItem.Filename);
 
                     // This flag is set before the scene change so the statistics scene knows the
                     // match came from a replay; Back clears it again.
@@ -253,9 +253,9 @@ namespace Mutanimalz.Scenes
 
             if (_menuItems.Count == 0)
             {
-                var t = "NO REPLAYS FOUND.";
-                var s = Game.PointFont.MeasureString(t);
-                Game.SpriteBatch.DrawString(Game.PointFont, t, new Vector2(320-s.X*0.5f, 120), Color.YellowGreen);
+                var message = "NO REPLAYS FOUND.";
+                var messageSize = Game.PointFont.MeasureString(message);
+                Game.SpriteBatch.DrawString(Game.PointFont, message, new Vector2(320-messageSize.X*0.5f, 120), Color.YellowGreen);
             }
 
             foreach (ReplayMenuItem replayMenuItem in _menuItems)
