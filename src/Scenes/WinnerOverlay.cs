@@ -25,7 +25,7 @@ namespace Mutanimalz.Scenes
         /// This is static, so the recoloured textures are built once and reused by every overlay.
         /// </summary>
         private static Texture2D[] _fontTextures;
-        private FieldInfo _filed;
+        private FieldInfo _fontTextureField;
         private Player _player;
         private Team _team;
         #endregion
@@ -104,29 +104,29 @@ namespace Mutanimalz.Scenes
             _metalFont = Game.Content.Load<SpriteFont>("Fonts/MetalFontP1");
 
             // This relies on SpriteFont's non-public _texture field. If the field is not
-            // present, _filed is null and the GetValue and SetValue calls will throw.
-            _filed = typeof(SpriteFont).GetField(
+            // present, _fontTextureField is null and the GetValue and SetValue calls will throw.
+            _fontTextureField = typeof(SpriteFont).GetField(
                 "_texture",
                 BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetField);
 
             if (_fontTextures == null)
             {
-                Texture2D orgi = (Texture2D)_filed.GetValue(_metalFont);
+                Texture2D original = (Texture2D)_fontTextureField.GetValue(_metalFont);
 
                 ColorScheme scheme = new ColorScheme(Game.Content.Load<Texture2D>("Textures/Mutanimalz/ColorScheme"));
                 // Slots 0 to 6 hold individual colour indices. Slots 7 and 8 hold the team
                 // colours, reached as 7 + (int)team, and slot 9 holds colour index 16.
                 _fontTextures = new Texture2D[10];
-                _fontTextures[0] = scheme.Replace(orgi, 0);
-                _fontTextures[1] = scheme.Replace(orgi, 1);
-                _fontTextures[2] = scheme.Replace(orgi, 2);
-                _fontTextures[3] = scheme.Replace(orgi, 3);
-                _fontTextures[4] = scheme.Replace(orgi, 4);
-                _fontTextures[5] = scheme.Replace(orgi, 5);
-                _fontTextures[6] = scheme.Replace(orgi, 6);
-                _fontTextures[7] = scheme.Replace(orgi, 7); // Red
-                _fontTextures[8] = scheme.Replace(orgi, 10); // Blue
-                _fontTextures[9] = scheme.Replace(orgi, 16);
+                _fontTextures[0] = scheme.Replace(original, 0);
+                _fontTextures[1] = scheme.Replace(original, 1);
+                _fontTextures[2] = scheme.Replace(original, 2);
+                _fontTextures[3] = scheme.Replace(original, 3);
+                _fontTextures[4] = scheme.Replace(original, 4);
+                _fontTextures[5] = scheme.Replace(original, 5);
+                _fontTextures[6] = scheme.Replace(original, 6);
+                _fontTextures[7] = scheme.Replace(original, 7); // Red
+                _fontTextures[8] = scheme.Replace(original, 10); // Blue
+                _fontTextures[9] = scheme.Replace(original, 16);
             }
         }
 
@@ -136,7 +136,7 @@ namespace Mutanimalz.Scenes
 
             // ColorIndex must lie between 0 and 9. This swap changes the shared font for every
             // later DrawString call that uses it.
-            _filed.SetValue(_metalFont, _fontTextures[player.Individual.ColorIndex]);
+            _fontTextureField.SetValue(_metalFont, _fontTextures[player.Individual.ColorIndex]);
 
             // The storyboard is rewound so the banner animation plays from the start on every win.
             WinnerStoryboard.Initialize();
@@ -149,7 +149,7 @@ namespace Mutanimalz.Scenes
         {
             _team = team;
 
-            _filed.SetValue(_metalFont, _fontTextures[7 + (int)team]);
+            _fontTextureField.SetValue(_metalFont, _fontTextures[7 + (int)team]);
 
             WinnerStoryboard.Initialize();
             WinnerStoryboard.Reset();
@@ -185,7 +185,7 @@ namespace Mutanimalz.Scenes
             textSize = WinnerTop.Position - textSize;
             winSize = WinnerBottom.Position - winSize;
 
-            textSize.X = (int)textSize.X*1;
+            textSize.X = (int)textSize.X;
             textSize.Y = (int)textSize.Y;
 
             winSize.X = (int)winSize.X;
@@ -208,13 +208,13 @@ namespace Mutanimalz.Scenes
         {
             protected override float EaseIn(float normalizedTime)
             {
-                float accurancy = 0.05f;
+                float scale = 0.05f;
                 float factor = 0.02f;
 
                 // At t=0, tan(pi/2 + 0.02) is about -50, and multiplied by 0.05 this gives about
                 // -2.5, so the result is about -1.5. At t=1, tan(pi) is 0, so the result is
                 // exactly 1. The curve undershoots hard at first and then settles.
-                return 1 + (float)(Math.Tan((Math.PI * 0.5) * (normalizedTime + 1) + (1.0d - normalizedTime) * factor) * accurancy);
+                return 1 + (float)(Math.Tan((Math.PI * 0.5) * (normalizedTime + 1) + (1.0d - normalizedTime) * factor) * scale);
             }
         }
         #endregion
