@@ -30,7 +30,7 @@ namespace Mutanimalz.Scenes
 		private String[,] _titleMatrix = new String[3, 3];
 
 		private int _pageIndex;
-		private int _maxPages;
+		private int _lastPageIndex;
 		private int _x = 1;
 		private int _y = 1;
 
@@ -87,7 +87,7 @@ namespace Mutanimalz.Scenes
             _font = Game.Content.Load<SpriteFont>("Fonts/PointsFont");
             // This is the last page index, not the page count. For example, 10 maps gives ceil(10
             // / 9) - 1 = 1, so there are pages 0 and 1.
-            _maxPages = (int)Math.Ceiling((double)_worldMaps.Maps.Length / 9) - 1;
+            _lastPageIndex = (int)Math.Ceiling((double)_worldMaps.Maps.Length / 9) - 1;
 
             _previews = new Texture2D[_worldMaps.Maps.Length];
             for (int i = 0; i < _previews.Length; i++)
@@ -182,8 +182,8 @@ namespace Mutanimalz.Scenes
 		private void TurnPageLeft()
 		{
 			_pageIndex--;
-			// Paging wraps around in both directions between page 0 and _maxPages.
-			if (_pageIndex < 0) _pageIndex = _maxPages;
+			// Paging wraps around in both directions between page 0 and _lastPageIndex.
+			if (_pageIndex < 0) _pageIndex = _lastPageIndex;
 
 			SetPreviews();
 
@@ -195,7 +195,7 @@ namespace Mutanimalz.Scenes
 		private void TurnPageRight()
 		{
 			_pageIndex++;
-			if (_pageIndex > _maxPages) _pageIndex = 0;
+			if (_pageIndex > _lastPageIndex) _pageIndex = 0;
 
 			SetPreviews();
 
@@ -392,12 +392,10 @@ namespace Mutanimalz.Scenes
 
 		private void DrawShadow(GameVisual visual)
 		{
-			var vector2 = visual.Parent != null ? Vector2.Transform(visual.Position, visual.Parent.WorldTransform) : visual.Position;
-
-			var num = vector2;
+			var worldPosition = visual.Parent != null ? Vector2.Transform(visual.Position, visual.Parent.WorldTransform) : visual.Position;
 
 			// Truncating to whole pixels avoids blurry sampling of the texture.
-			var pos = new Vector2((int)num.X, (int)num.Y);
+			var pos = new Vector2((int)worldPosition.X, (int)worldPosition.Y);
 
 			Game.SpriteBatch.Draw(visual.Texture, pos + new Vector2(5), null, Color.Black * 0.5f, 0f, visual.Origin, 1f, SpriteEffects.None, 0);
 		}
