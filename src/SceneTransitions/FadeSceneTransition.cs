@@ -110,8 +110,8 @@ namespace Mutanimalz.SceneTransitions
 
             Game.SpriteBatch.Begin(SpriteSortMode.Deferred, null, null, null, null, null, Game.Resolution.TransformMatrix);
             // Overlay alpha follows sin(pi * counter / time): 0 at both ends and 1 at the
-            // midpoint, e.g. 50 steps give full cover at counter 25. The rectangle is in the
-            // 1280x800 virtual resolution scaled by the transform.
+            // midpoint, e.g. 50 steps give full cover at counter 25. The 1280x800 rectangle more
+            // than covers the 640x400 virtual screen scaled by the transform.
             Game.SpriteBatch.Draw(_pixelTexture, new Rectangle(0, 0, 1280, 800), null, Color * (float)Math.Sin(Math.PI * SceneChangeCounter / SceneChangeTime));
             Game.SpriteBatch.End();
         }
