@@ -23,9 +23,9 @@ namespace Mutanimalz.Statistics
         /// </summary>
         public string ValueToString(double value)
         {
-            double d = Max - Min;
-            double f = Math.Round(this.Min + d * value);
-            return ((int)f).ToString();
+            double range = Max - Min;
+            double rounded = Math.Round(this.Min + range * value);
+            return ((int)rounded).ToString();
         }
 
     }

@@ -26,9 +26,9 @@ namespace Mutanimalz.Statistics
             long range = Max.Ticks - Min.Ticks;
             // Scales the span by a 0..1 fraction; 0.5 of a 90-second span gives 45 seconds, shown
             // as "00:45".
-            long boleh = (long)(range * value);
+            long ticks = (long)(range * value);
 
-            return new DateTime(boleh).ToString("mm:ss");
+            return new DateTime(ticks).ToString("mm:ss");
         }
     }
 }
