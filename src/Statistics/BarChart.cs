@@ -36,33 +36,33 @@ namespace Mutanimalz.Statistics
 
             for (int i = 0; i < Bars.Count; i++)
             {
-                BoundingBox2D b = new BoundingBox2D();
+                BoundingBox2D box = new BoundingBox2D();
 
-                b.Min = TranslatePoint(Bars[i].StartPoint);
+                box.Min = TranslatePoint(Bars[i].StartPoint);
 
                 // Bars whose top lies at or below the chart bottom have no height and are skipped.
-                if (b.Min.Y < rec.Y + rec.Height)
+                if (box.Min.Y < rec.Y + rec.Height)
                 {
                     // The last bar extends to the right edge of the chart.
                     if (i < Bars.Count - 1)
-                        b.Max = TranslatePoint(new Vector2(Bars[i + 1].StartPoint.X, 0));
+                        box.Max = TranslatePoint(new Vector2(Bars[i + 1].StartPoint.X, 0));
                     else
-                        b.Max.X = rec.X + rec.Width;
+                        box.Max.X = rec.X + rec.Width;
 
-                    b.Max.Y = rec.Y + rec.Height;
+                    box.Max.Y = rec.Y + rec.Height;
 
-                    Rectangle r = ToRectangle(b);
+                    Rectangle rectangle = ToRectangle(box);
                     // Shifting one pixel right leaves a gap between neighbouring bars.
-                    r.X += 1;
+                    rectangle.X += 1;
 
-                    spriteBatch.Draw(TextureHelper.WhitePixel, r, Bars[i].Color);
+                    spriteBatch.Draw(TextureHelper.WhitePixel, rectangle, Bars[i].Color);
                 }
             }
         }
 
-        private Rectangle ToRectangle(BoundingBox2D b)
+        private Rectangle ToRectangle(BoundingBox2D box)
         {
-            return new Rectangle((int)b.Min.X, (int)b.Min.Y, (int)b.Max.X - (int)b.Min.X, (int)b.Max.Y - (int)b.Min.Y);
+            return new Rectangle((int)box.Min.X, (int)box.Min.Y, (int)box.Max.X - (int)box.Min.X, (int)box.Max.Y - (int)box.Min.Y);
         }
 
         #endregion

@@ -63,17 +63,17 @@ namespace Mutanimalz.Statistics
             spriteBatch.Draw(TextureHelper.WhitePixel, new Rectangle(rect.X, rect.Y + rect.Height, rect.Width + 1, 1), Color.Gray);
             for (int i = 0; i <= lineCount; i++)
             {
-                double f = (double) i / (double)lineCount;
+                double f = (double) i / lineCount;
                 int p = rect.X + (int)(f * rect.Width);
                 spriteBatch.Draw(TextureHelper.WhitePixel, new Rectangle(p, rect.Y + rect.Height, 1, 5), Color.Gray);
                 spriteBatch.Draw(TextureHelper.WhitePixel, new Rectangle(p, rect.Y, 1, rect.Height), Color.Gray * 0.2f);
                 // The label takes the fraction along the axis, not a data value; the axis turns it
                 // back into a value.
-                string s = XAxis.ValueToString(f);
-                Vector2 size = Font.MeasureString(s);
+                string label = XAxis.ValueToString(f);
+                Vector2 size = Font.MeasureString(label);
                 Vector2 position = new Vector2(p - size.X * 0.5f, rect.Y + rect.Height + 10);
                 // Positions are truncated to whole pixels so the text is not blurred by sampling.
-                spriteBatch.DrawString(Font, s, new Vector2((int)position.X, (int)position.Y), Color.White);
+                spriteBatch.DrawString(Font, label, new Vector2((int)position.X, (int)position.Y), Color.White);
             }
         }
 
@@ -88,15 +88,15 @@ namespace Mutanimalz.Statistics
             spriteBatch.Draw(TextureHelper.WhitePixel, new Rectangle(rect.X, rect.Y, 1, rect.Height), Color.Gray);
             for (int i = 0; i <= lineCount; i++)
             {
-                float t = (float) i / (float)lineCount;
+                float t = (float) i / lineCount;
                 int p = rect.Y + (int)(t * rect.Height);
                 spriteBatch.Draw(TextureHelper.WhitePixel, new Rectangle(rect.X - 5, p, 5, 1), Color.Gray);
                 spriteBatch.Draw(TextureHelper.WhitePixel, new Rectangle(rect.X, p, rect.Width, 1), Color.Gray * 0.2f);
                 // i = 0 is the top edge, so the label uses 1 - t to show the maximum at the top.
-                string s = YAxis.ValueToString(1 - t);
-                Vector2 size = Font.MeasureString(s);
+                string label = YAxis.ValueToString(1 - t);
+                Vector2 size = Font.MeasureString(label);
                 Vector2 position = new Vector2(rect.X - size.X - 10, p - size.Y * 0.5f);
-                spriteBatch.DrawString(Font, s, new Vector2((int)position.X, (int)position.Y), Color.White);
+                spriteBatch.DrawString(Font, label, new Vector2((int)position.X, (int)position.Y), Color.White);
             }
         }
     }
