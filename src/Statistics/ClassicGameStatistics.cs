@@ -53,15 +53,15 @@ namespace Mutanimalz.Statistics
             // Players are indexed 1 to 4; players with no records get no series.
             for (int i = 1; i <= 4; ++i)
             {
-                IEnumerable<ScoreRecord> iscoreRecords = _scoreRecords.Where(r => r.Player.PlayerIndex == i);
-                if (iscoreRecords.Count() > 0)
+                IEnumerable<ScoreRecord> playerRecords = _scoreRecords.Where(r => r.Player.PlayerIndex == i);
+                if (playerRecords.Count() > 0)
                 {
-                    ScoreRecord last = iscoreRecords.Last();
+                    ScoreRecord last = playerRecords.Last();
                     PointSerie serie = new PointSerie();
                     serie.Individual = last.Player.Individual;
                     serie.Color = _colorScheme.GetColor(serie.Individual.ColorIndex, 5);
 
-                    serie.Points.AddRange(iscoreRecords.Select(r => r.Point));
+                    serie.Points.AddRange(playerRecords.Select(r => r.Point));
                     // A player's last score is repeated at the axis end so every line reaches the
                     // right edge, e.g. last score at 30 s with the match ending at 90 s adds a
                     // point at 90 s.
