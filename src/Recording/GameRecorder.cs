@@ -167,8 +167,8 @@ namespace Mutanimalz.Recording
 
         private void SaveFile(string[] lines)
         {
-            string dividedExec = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            string replayDir = Path.Combine(dividedExec, "Replays");
+            string directory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+            string replayDir = Path.Combine(directory, "Replays");
 
             try
             {
