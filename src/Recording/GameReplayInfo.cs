@@ -93,12 +93,12 @@ namespace Mutanimalz.Recording
             settings.NewLineHandling = NewLineHandling.None;
             settings.Indent = false;
 
-            using (StringWriter strw = new StringWriter())
+            using (StringWriter stringWriter = new StringWriter())
             {
-                using (XmlWriter writer = XmlWriter.Create(strw, settings))
+                using (XmlWriter writer = XmlWriter.Create(stringWriter, settings))
                 {
                     _serializer.Serialize(writer, Levels);
-                    return strw.ToString();
+                    return stringWriter.ToString();
                 }
             }
         }
@@ -110,9 +110,9 @@ namespace Mutanimalz.Recording
             settings.DtdProcessing = DtdProcessing.Prohibit;
             settings.XmlResolver = null;
 
-            using (StringReader strw = new StringReader(xml))
+            using (StringReader stringReader = new StringReader(xml))
             {
-                using (XmlReader reader = XmlReader.Create(strw, settings))
+                using (XmlReader reader = XmlReader.Create(stringReader, settings))
                 {
                     Levels = (MutanimalLevels[])_serializer.Deserialize(reader);
                 }
